@@ -1,0 +1,8 @@
+public enum GameMode
+{
+    /// <summary>
+    /// Campaign is 0, so an unset GameMode reads as Campaign.
+    /// </summary>
+    Campaign,
+    Deathmatch,
+}

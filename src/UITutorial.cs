@@ -1,0 +1,15 @@
+using UnityEngine;
+using MovementEffects;
+
+public class UITutorial : MonoBehaviour
+{
+	void Start ()
+    {
+	
+	}
+	
+	void Update ()
+    {
+	
+	}
+}
