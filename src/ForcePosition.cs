@@ -37,16 +37,3 @@ public class ForcePosition : MonoBehaviour {
             transform.position = Position;
     }
 }
-
-public enum UpdateType
-{
-    Update,
-    FixedUpdate,
-    LateUpdate
-}
-
-public enum TransformType
-{
-    Local,
-    World
-}

@@ -1,11 +1,9 @@
 using UnityEngine;
 
-public enum MenuOnLoad_Screen { Nothing, CampaignLevelSelect, DeathmatchSettings, DeathmatchLevelSelect }
-
 /// <summary>
 /// Lets another scene pick which menu screen Start shows when the menu next loads.
 /// </summary>
 public static class MenuOnLoad
 {
-    public static MenuOnLoad_Screen NextScreenToDisplay = MenuOnLoad_Screen.Nothing;
+    public static MenuOnLoad_Screen NextScreenToDisplay = MenuOnLoad_Screen.Main;
 }

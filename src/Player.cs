@@ -7,25 +7,6 @@ using UnityEngine.Analytics;
 using UnityEngine.SceneManagement;
 using MovementEffects;
 
-public enum VoiceType
-{
-	Silence,
-	JumpFail,
-	JumpSuccess,
-	Impact,
-	ImpaleNonLethal,
-	ImpaleLethal,
-	ScreamLong,
-	ScreamShort
-}
-
-public enum DeathType
-{
-	BrokenNeck,
-	Drowning,
-	Vore
-}
-
 public class Player : MonoBehaviour
 {
 	[HideInInspector]

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Assets.Scripts.Utility;
 using System.Collections.Generic;
 
 /// <summary>

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts;
+using Assets.Scripts.Utility;
 
 /// <summary>
 /// Campaign screen that pages through worlds numbered from 1 and shows the selected level's

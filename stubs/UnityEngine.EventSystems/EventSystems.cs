@@ -1,0 +1,102 @@
+// Stand-in for the engine's UI event system (UnityEngine.EventSystems): the current selection, event
+// handler interfaces, EventTrigger entries, and host helpers that send a pointer click, submit or move.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour { }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(BaseEventData eventData); }
+    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+    public interface IMoveHandler : IEventSystemHandler { void OnMove(BaseEventData eventData); }
+
+    public enum EventTriggerType { PointerClick, Move, Submit }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current;
+        GameObject selected;
+
+        public GameObject currentSelectedGameObject { get { return selected; } }
+        public void SetSelectedGameObject(GameObject selected) { this.selected = selected; }
+
+        void OnEnable() { current = this; }
+        void OnDisable() { if (current == this) current = null; }
+
+        // Host helper: a pointer click on go. The press moves the selection (to the Selectable
+        // under the pointer, or to nothing), then the nearest click handler up the tree gets it.
+        public static void Click(GameObject go)
+        {
+            var selGo = Handler<Selectable>(go);
+            if (current != null && selGo != current.selected) current.selected = null;
+            var sel = selGo != null ? selGo.GetComponent<Selectable>() : null;
+            if (current != null && sel != null && sel.interactable && sel.navigation.mode != Navigation.Mode.None) current.selected = selGo;
+            var target = Handler<IPointerClickHandler>(go);
+            if (target != null) Execute<IPointerClickHandler>(target, h => h.OnPointerClick(new BaseEventData(current)));
+        }
+
+        // Host helper: the submit button pressed while go is selected.
+        public static void Submit(GameObject go) { Execute<ISubmitHandler>(go, h => h.OnSubmit(new BaseEventData(current))); }
+
+        // Host helper: a direction pressed while go is selected; navigation leads to 'to' (null: no
+        // neighbour that way). The selection moves first, as the Selectable's own move handling does.
+        public static void Move(GameObject go, GameObject to)
+        {
+            var sel = go.GetComponent<Selectable>();
+            if (to != null && current != null && sel != null && sel.isActiveAndEnabled && sel.navigation.mode != Navigation.Mode.None)
+                current.SetSelectedGameObject(to);
+            Execute<IMoveHandler>(go, h => h.OnMove(new BaseEventData(current)));
+        }
+
+        static void Execute<T>(GameObject go, Action<T> send) where T : class
+        {
+            foreach (var h in go.GetComponents<T>())
+                if (!(h is Behaviour b) || b.isActiveAndEnabled) send(h);
+        }
+
+        static GameObject Handler<T>(GameObject go) where T : class
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+                foreach (var h in t.gameObject.GetComponents<T>())
+                    if (!(h is Behaviour b) || b.isActiveAndEnabled) return t.gameObject;
+            return null;
+        }
+    }
+
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler, ISubmitHandler, IMoveHandler
+    {
+        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
+
+        [Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        public List<Entry> triggers = new List<Entry>();
+
+        // A clone gets its own entries and callbacks.
+        void Awake() { triggers = triggers.Select(e => new Entry { eventID = e.eventID, callback = (TriggerEvent)e.callback.Copy() }).ToList(); }
+
+        void Fire(EventTriggerType id, BaseEventData data)
+        {
+            foreach (var e in triggers.ToArray())
+                if (e.eventID == id) e.callback.Invoke(data);
+        }
+
+        public void OnPointerClick(BaseEventData eventData) { Fire(EventTriggerType.PointerClick, eventData); }
+        public void OnSubmit(BaseEventData eventData) { Fire(EventTriggerType.Submit, eventData); }
+        public void OnMove(BaseEventData eventData) { Fire(EventTriggerType.Move, eventData); }
+    }
+}
