@@ -86,9 +86,6 @@ namespace UnityEngine.EventSystems
 
         public List<Entry> triggers = new List<Entry>();
 
-        // A clone gets its own entries and callbacks.
-        void Awake() { triggers = triggers.Select(e => new Entry { eventID = e.eventID, callback = (TriggerEvent)e.callback.Copy() }).ToList(); }
-
         void Fire(EventTriggerType id, BaseEventData data)
         {
             foreach (var e in triggers.ToArray())

@@ -39,7 +39,6 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
-        void Awake() { onClick = (ButtonClickedEvent)onClick.Copy(); } // a clone stops sharing the original's event
 
         public void OnPointerClick(BaseEventData eventData) { if (Usable()) onClick.Invoke(); }
         public void OnSubmit(BaseEventData eventData) { if (Usable()) onClick.Invoke(); }
@@ -53,7 +52,6 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
         bool on;
 
-        void Awake() { onValueChanged = (ToggleEvent)onValueChanged.Copy(); }
 
         // In a group, turning one on turns the others off; without allowSwitchOff the last one on stays on.
         public bool isOn
@@ -93,7 +91,6 @@ namespace UnityEngine.UI
         public SliderEvent onValueChanged = new SliderEvent();
         float current;
 
-        void Awake() { onValueChanged = (SliderEvent)onValueChanged.Copy(); }
 
         public float value
         {

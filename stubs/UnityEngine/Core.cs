@@ -201,6 +201,9 @@ namespace UnityEngine
         public static bool QuitRequested;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
+
+        /// <summary>Every live object, inactive ones too, in creation order (for the host's lookups).</summary>
+        public static IEnumerable<GameObject> Objects { get { return objects.ToList(); } }
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<(Object obj, float at)> pendingDestroy = new List<(Object, float)>();
         private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
@@ -469,6 +472,8 @@ namespace UnityEngine
             return go;
         }
 
+        private static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
         private static object Remap(object value, Dictionary<Object, Object> map)
         {
             if (value is Object o) return map.TryGetValue(o, out var m) ? m : o;
@@ -482,6 +487,14 @@ namespace UnityEngine
             {
                 var copy = (IList)Activator.CreateInstance(value.GetType());
                 foreach (var item in list) copy.Add(Remap(item, map));
+                return copy;
+            }
+            if (value != null && value.GetType().IsSerializable && value.GetType().IsClass && value.GetType().Assembly != typeof(object).Assembly)
+            {
+                var copy = memberwiseClone.Invoke(value, null);
+                for (var t = value.GetType(); t != null; t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        f.SetValue(copy, Remap(f.GetValue(value), map));
                 return copy;
             }
             return value;

@@ -1,0 +1,76 @@
+// The host example: does the engine's part for the scripts of src/. It loads the scene named on
+// the command line, then runs typed commands from standard input until they end or the game quits.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    const string Usage = "commands: frames N | press NAME | hold NAME | release NAME | axis NAME VALUE | mouse X Y | click NAME | show NAME";
+
+    public static void Main(string[] args)
+    {
+        Start(args.Length > 0 ? args[0] : "Logo");
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null) Execute(line);
+        Console.WriteLine(Engine.QuitRequested ? "Quit." : "End of input.");
+    }
+
+    /// <summary>Points the engine at the data folder and the scene builder, then loads the scene.</summary>
+    public static void Start(string scene)
+    {
+        Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA") ?? Application.persistentDataPath;
+        Directory.CreateDirectory(Application.persistentDataPath);
+        Engine.SceneBuilder = Scenes.Build;
+        SceneManager.LoadScene(scene);
+    }
+
+    public static void Execute(string line)
+    {
+        var words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        string name = words.Length > 1 ? words[1] : null;
+        switch (words.FirstOrDefault())
+        {
+            case "frames" when words.Length == 2: Engine.Step(int.Parse(words[1])); break;
+            case "press" when name != null: Input.SetButton(name, true); Engine.Step(); Input.SetButton(name, false); break;
+            case "hold" when name != null: Input.SetButton(name, true); break;
+            case "release" when name != null: Input.SetButton(name, false); break;
+            case "axis" when words.Length == 3: Input.SetAxis(name, float.Parse(words[2])); break;
+            case "mouse" when words.Length == 3: Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2])); break;
+            case "click" when name != null: Click(name); break;
+            case "show" when name != null: Console.WriteLine(Show(name)); break;
+            default: Console.WriteLine(Usage); break;
+        }
+    }
+
+    static GameObject Find(string name)
+    {
+        var all = Engine.Objects.Where(o => o.name == name).ToList();
+        return all.FirstOrDefault(o => o.activeInHierarchy) ?? all.FirstOrDefault();
+    }
+
+    static void Click(string name)
+    {
+        var go = Find(name);
+        if (go == null || !go.activeInHierarchy) Console.WriteLine("no active object " + name);
+        else EventSystem.Click(go);
+    }
+
+    /// <summary>The object's active state, position, and its Text, Image colour, Toggle or Slider value.</summary>
+    public static string Show(string name)
+    {
+        var go = Find(name);
+        if (go == null) return "no object " + name;
+        string s = name + ": active " + go.activeInHierarchy + ", position " + go.transform.position;
+        if (go.GetComponent<Text>() is Text text) s += ", text \"" + text.text + "\"";
+        if (go.GetComponent<Image>() is Image image) s += ", colour " + image.color + (image.enabled ? "" : " (off)");
+        if (go.GetComponent<Toggle>() is Toggle toggle) s += ", on " + toggle.isOn;
+        if (go.GetComponent<Slider>() is Slider slider) s += ", value " + slider.value;
+        if (go.GetComponent<Button>() is Button button) s += ", interactable " + button.interactable;
+        return s;
+    }
+}
