@@ -130,8 +130,9 @@ public class MenuManager : MonoBehaviour
 
 	private void Awake()
 	{
-        // Badge count is read before Start, so other scripts can read BadgeCount from their own
-        // Start.
+        // The save is loaded and the badge count read before Start, so other scripts can read
+        // BadgeCount from their own Start.
+        LoadSaveFile();
         BadgeCount = SaveLoad.GetCampaignBadgeCount();
         foreach(UITextBadgeCount text in FindObjectsOfType<UITextBadgeCount>())
         {
@@ -215,8 +216,6 @@ public class MenuManager : MonoBehaviour
         // Time.deltaTime timer here depends on it.
         Time.timeScale = 1;
 
-        // The save must be loaded before the settings and the last level's records are read.
-        LoadSaveFile();
 	    LoadSettings();
 
         // Level select starts one panel width to the right, off screen.
@@ -403,7 +402,7 @@ public class MenuManager : MonoBehaviour
         {
             LevelSelectPanel.gameObject.SetActive(false);
 
-            Timing.RunCoroutine(DoLevelGoalExitAnimation());
+            Timing.RunCoroutine(DoLevelGoalExitAnimation().CancelWith(gameObject));
             // Stops the random camera changes so nothing overrides the final FOV during the
             // fade-out.
             cameraChangesEnabled = false;
@@ -658,7 +657,12 @@ public class MenuManager : MonoBehaviour
         ScreenFader.Instance.FadeOutToScene("Quit");
     }
 
+    /// <summary>
+    /// Called by a level toggle's value change: the toggle turned on selects its level, with its
+    /// record and lock state.
+    /// </summary>
     public void SetSelectedLevelIndex(UILevelButton button)
     {
+        if (button.GetComponent<Toggle>().isOn) SetSelectedLevelButton(button);
     }
 }

@@ -158,7 +158,7 @@ public class MusicManager : MonoBehaviour
 			elapsed += Time.deltaTime;
 			newVolume = curve.Evaluate(elapsed) * maxMusicVolume;
 
-			fmod_eventEmitter.Params[0].Value = newVolume;
+			fmod_eventEmitter.SetParameter("Volume", newVolume);
 			yield return Timing.WaitForOneFrame;
 
 		} while (elapsed < duration);
