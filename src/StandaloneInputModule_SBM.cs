@@ -54,6 +54,9 @@ public class StandaloneInputModule_SBM : MonoBehaviour
 
     void PlaySoundEffect(AudioClip clip)
     {
-        AudioSource_SoundEffects.PlayOneShot(clip, SaveLoad.GetSettings_VolumeSound());
+        // A new sound cuts off the one before.
+        AudioSource_SoundEffects.clip = clip;
+        AudioSource_SoundEffects.volume = SaveLoad.GetSettings_VolumeSound();
+        AudioSource_SoundEffects.Play();
     }
 }

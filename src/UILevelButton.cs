@@ -23,17 +23,14 @@ public class UILevelButton : MonoBehaviour
 
     void Start()
     {
-        // Only the screens' buttons have a Button; the menu's toggles are read by MenuManager.
+        // Only the level select screen's buttons choose their level there; the menu's toggles are
+        // read by MenuManager and the campaign screen wires its own buttons.
         Button button = GetComponent<Button>();
-        if (button != null)
+        UIScreenLevelSelect levelSelect = GetComponentInParent<UIScreenLevelSelect>();
+        if (button != null && levelSelect != null)
         {
-            button.onClick.AddListener(OnClicked);
+            button.onClick.AddListener(() => levelSelect.SetSelectedLevelButton(this));
         }
-    }
-
-    void OnClicked()
-    {
-        GetComponentInParent<UIScreenLevelSelect>().SetSelectedLevelButton(this);
     }
 
     /// <summary>

@@ -29,6 +29,14 @@ public class UIManagerMenu : MonoBehaviour
     private UIScreen currentScreen;
     private ScreenTransitionDirection transitionDirection = ScreenTransitionDirection.Right;
 
+    /// <summary>
+    /// Loads the save and settings files before any screen reads them, as the menu does.
+    /// </summary>
+    void Awake()
+    {
+        SaveLoad.LoadAll();
+    }
+
     void Start()
     {
         currentScreen = FirstScreen;

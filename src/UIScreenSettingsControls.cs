@@ -34,6 +34,7 @@ public class UIScreenSettingsControls : UIScreen
 				}
 			}
 			key = key.ToLower();
+			return key;
 		}
 		//iterate through the controller buttons
 		for (int controllerIndex = 1; controllerIndex < 5; controllerIndex++)

@@ -58,10 +58,17 @@ namespace UnityEngine.EventSystems
             Execute<IMoveHandler>(go, h => h.OnMove(new BaseEventData(current)));
         }
 
+        // Events come within a frame, as the engine's input module sends them: a scene load they ask for waits for the frame's end.
         static void Execute<T>(GameObject go, Action<T> send) where T : class
         {
-            foreach (var h in go.GetComponents<T>())
-                if (!(h is Behaviour b) || b.isActiveAndEnabled) send(h);
+            bool inFrame = Engine.inFrame;
+            Engine.inFrame = true;
+            try
+            {
+                foreach (var h in go.GetComponents<T>())
+                    if (!(h is Behaviour b) || b.isActiveAndEnabled) send(h);
+            }
+            finally { Engine.inFrame = inFrame; }
         }
 
         static GameObject Handler<T>(GameObject go) where T : class
