@@ -381,7 +381,7 @@ namespace UnityEngine
                 if (c.awoken) Send(c, "OnDestroy");
                 c.destroyed = true;
                 if (!(c is Transform)) c.go.components.Remove(c);
-                coroutines.RemoveAll(co => co.owner == c);
+                coroutines.RemoveAll(co => ReferenceEquals(co.owner, c));
                 Physics.Removed(c);
             }
             else obj.destroyed = true;
