@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 public static class Program
 {
-    const string Usage = "commands: frames N | press NAME | hold NAME | release NAME | axis NAME VALUE | mouse X Y | scroll Y | click NAME | submit | move NAME | slide NAME VALUE | show NAME";
+    const string Usage = "commands: frames N | press NAME | hold NAME | release NAME | axis NAME VALUE | mouse X Y | scroll Y | click NAME | submit | move NAME | slide NAME VALUE | show NAME | track NAME X";
 
     public static void Main(string[] args)
     {
@@ -47,6 +47,10 @@ public static class Program
             case "move" when name != null && EventSystem.current?.currentSelectedGameObject != null: EventSystem.Move(EventSystem.current.currentSelectedGameObject, Find(rest)); break;
             case "slide" when words.Length == 3 && Find(name)?.GetComponent<Slider>() is Slider slider: slider.value = float.Parse(words[2]); break;
             case "show" when name != null: Console.WriteLine(Show(rest)); break;
+            case "track" when words.Length == 3 && Find(name)?.GetComponent<MinecartCurveTrack>() is MinecartCurveTrack track:
+                float x = float.Parse(words[2]), local = x - track.transform.position.x;
+                Console.WriteLine(name + " at x " + x + ": height " + track.GetHeightAtX(x).ToString("F2") + ", point " + track.GetTrackPointAtX(local) + ", direction " + track.GetTrackDirectionAtX(local) + ", up " + track.GetTrackUpAtX(x));
+                break;
             default: Console.WriteLine(Usage); break;
         }
     }
@@ -78,8 +82,10 @@ public static class Program
         if (go.GetComponent<AudioSource>() is AudioSource audio) s += ", clip " + (audio.clip == null ? "-" : audio.clip.name) + ", volume " + audio.volume + ", playing " + audio.isPlaying;
         if (go.GetComponent<Button>() is Button button) s += ", interactable " + button.interactable;
         if (go.GetComponent<Camera>() is Camera camera) s += ", fov " + camera.fieldOfView;
+        if (go.GetComponent<ParticleSystem>() is ParticleSystem ps) s += ", particles " + ps.particleCount + ", rate " + ps.emission.rate + (ps.isPlaying ? ", playing" : "");
+        if (go.GetComponent<Light>() is Light light) s += ", intensity " + light.intensity.ToString("F2") + (light.enabled ? "" : " (off)");
         if (go.GetComponent<UnityStandardAssets.ImageEffects.ScreenSpaceAmbientOcclusion>() is Behaviour ao) s += ", ambient occlusion " + (ao.enabled ? "on" : "off");
-        if (go.GetComponent<Renderer>() is Renderer renderer) s += ", textures " + string.Join(" ", renderer.materials.Select(m => m == null || m.mainTexture == null ? "-" : m.mainTexture.name));
+        if (go.GetComponent<Renderer>() is Renderer renderer) s += ", textures " + string.Join(" ", renderer.materials.Select(m => m == null || m.mainTexture == null ? "-" : m.mainTexture.name)) + ", colours " + string.Join(" ", renderer.materials.Select(m => m == null ? "-" : m.color.ToString()));
         if (go.GetComponent<FMODUnity.StudioEventEmitter>() is FMODUnity.StudioEventEmitter e) s += ", playing " + e.IsPlaying() + ", " + string.Join(" ", e.Params.Select(p => p.Name + "=" + p.Value));
         return s;
     }

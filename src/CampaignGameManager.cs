@@ -39,6 +39,9 @@ public class CampaignGameManager : GameManager
 
     void Start()
     {
+        // The menu loads the save; a level started on its own loads it here, so completing it
+        // keeps the other records.
+        SaveLoad.LoadAll();
         // "Level_7" gives campaign index 7.
         campaignIndex = int.Parse(SceneManager.GetActiveScene().name.Substring("Level_".Length));
         RestartLevel();
@@ -108,6 +111,8 @@ public class CampaignGameManager : GameManager
         foreach (Player player in FindObjectsOfType<Player>())
         {
             player.OnRespawn();
+            // A death froze the body (kinematic); respawning does not thaw it by itself.
+            player.Body.SetFrozen(false);
         }
         foreach (ILevelRestartable restartable in FindObjectsOfType<MonoBehaviour>().OfType<ILevelRestartable>())
         {
@@ -153,6 +158,9 @@ public class CampaignGameManager : GameManager
         }
         SaveLoad.SetLastPlayedCampaignLevel(campaignIndex);
         SaveLoad.SaveAll();
+        // The menu opens on the last level it finds here.
+        PlayerPrefs.SetInt("lastlevel", campaignIndex);
+        PlayerPrefs.Save();
 
         MusicManager.Instance.FadeOutMusic_World(level.WorldIndex);
         Timing.RunCoroutine(_LoadMenuAfter(MenuLoadDelay).CancelWith(gameObject));

@@ -40,6 +40,8 @@ public class GameManagerDeathmatch : GameManager
 
     void Start()
     {
+        // The menu loads the save (and its deathmatch config); an arena started on its own loads it here.
+        SaveLoad.LoadAll();
         foreach (LevelBlockPlayerSpawner spawner in FindObjectsOfType<LevelBlockPlayerSpawner>())
         {
             spawner.RespawnPlayer();
@@ -103,6 +105,8 @@ public class GameManagerDeathmatch : GameManager
         if (!roundOver)
         {
             FindObjectsOfType<LevelBlockPlayerSpawner>().First(s => s.PlayerIndex == player.PlayerIndex).RespawnPlayer();
+            // A death froze the body (kinematic); respawning does not thaw it by itself.
+            player.Body.SetFrozen(false);
         }
     }
 

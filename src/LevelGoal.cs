@@ -661,7 +661,11 @@ public class LevelGoal : MonoBehaviour, ILevelRestartable
     #endregion
     void OnDestroy()
     {
-        audioEmitter.Stop();
+        // Start sets the emitter; a goal unloaded before its first frame has none yet.
+        if (audioEmitter != null)
+        {
+            audioEmitter.Stop();
+        }
     }
 
     void ResetAudioEmitter()

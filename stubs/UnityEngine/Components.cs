@@ -10,11 +10,13 @@ namespace UnityEngine
         public AudioClip(string name, float length) { this.name = name; this.length = length; }
     }
 
-    // A sound plays for its clip's length from when it starts (unscaled time, as audio ignores timeScale).
+    // A sound plays for its clip's length from when it starts (unscaled time, as audio ignores timeScale);
+    // a source with a clip starts it when it wakes (playOnAwake).
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f, pitch = 1f, spatialBlend;
+        public bool playOnAwake = true;
         float playingUntil = float.NegativeInfinity;
 
         public bool isPlaying { get { return isActiveAndEnabled && Time.unscaledTime < playingUntil; } }

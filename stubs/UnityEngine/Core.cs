@@ -323,6 +323,7 @@ namespace UnityEngine
             c.awoken = true;
             Send(c, "Awake");
             if (c is Behaviour b && b.enabled && !c.destroyed) Send(c, "OnEnable");
+            if (c is AudioSource audio && audio.playOnAwake && audio.enabled) audio.Play();
         }
 
         internal static void ActiveChanged(GameObject go, bool nowActive)

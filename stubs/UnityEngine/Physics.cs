@@ -1,6 +1,14 @@
-// Stand-in for the engine's physics, plainly: no physics engine. Non-kinematic bodies move by their
-// velocities each fixed step; overlapping collider bounds send the trigger and collision messages;
-// rays hit collider bounds. Joints live in Components.cs and only keep their settings.
+// Stand-in for the engine's physics, plainly: no physics engine. Each fixed step, in order:
+// - gravity pulls each non-kinematic body with no body above it (a body under another moves with it);
+// - a joint makes its two bodies share one velocity, or, without a moving connected body, holds its
+//   body still (bearing its weight); its currentForce is the velocity change times the (shared) mass
+//   per step, and past its breakForce the joint breaks (is destroyed);
+// - bodies move; overlapping collider bounds send the trigger and collision messages (colliders under
+//   one root never touch each other);
+// - a moving body's solid colliders are pushed out of static or kinematic solid ones along the
+//   shallower of x and y (y when nearly even, so edges are landed on) and its velocity into them is
+//   stopped; resting on top, it loses half its sliding speed a step.
+// No bounce, no friction torque, bounds do not rotate. Rays hit collider bounds. Joints live in Components.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,9 +54,12 @@ namespace UnityEngine
             AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
         }
 
+        /// <summary>True when no body is above this one: it moves by itself, the others move with it.</summary>
+        internal bool Free { get { return transform.parent == null || transform.parent.GetComponentInParent<Rigidbody>() == null; } }
+
         internal void Integrate(float dt)
         {
-            if (isKinematic) return;
+            if (isKinematic || !Free) return;
             var c = constraints;
             velocity = new Vector3(Has(c, RigidbodyConstraints.FreezePositionX) ? 0 : velocity.x, Has(c, RigidbodyConstraints.FreezePositionY) ? 0 : velocity.y, Has(c, RigidbodyConstraints.FreezePositionZ) ? 0 : velocity.z);
             angularVelocity = new Vector3(Has(c, RigidbodyConstraints.FreezeRotationX) ? 0 : angularVelocity.x, Has(c, RigidbodyConstraints.FreezeRotationY) ? 0 : angularVelocity.y, Has(c, RigidbodyConstraints.FreezeRotationZ) ? 0 : angularVelocity.z);
@@ -139,6 +150,7 @@ namespace UnityEngine
         private static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
         private static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         private static readonly int hiddenLayer = LayerMask.NameToLayer("HideFromPhysicsAndRender");
+        internal static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
 
         public static void IgnoreCollision(Collider a, Collider b, bool ignore = true)
         {
@@ -170,10 +182,13 @@ namespace UnityEngine
             return hitInfo.collider != null;
         }
 
-        /// <summary>Moves the bodies, then sends Enter, Stay and Exit for every pair of overlapping colliders.</summary>
+        /// <summary>Gravity, joints, moves, then Enter, Stay and Exit for every pair of overlapping colliders, then the stops.</summary>
         internal static void Step()
         {
-            foreach (var rb in Object.FindObjectsOfType<Rigidbody>()) rb.Integrate(Time.fixedDeltaTime);
+            var bodies = Object.FindObjectsOfType<Rigidbody>();
+            foreach (var rb in bodies) if (!rb.isKinematic && rb.Free) rb.velocity += gravity * Time.fixedDeltaTime;
+            foreach (var joint in Object.FindObjectsOfType<Joint>()) Hold(joint);
+            foreach (var rb in bodies) rb.Integrate(Time.fixedDeltaTime);
             var live = Live();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < live.Count; i++)
@@ -181,7 +196,7 @@ namespace UnityEngine
                 {
                     Collider a = live[i], b = live[j];
                     Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if ((ra == null && rb == null) || ra == rb || ignored.Contains((a, b))) continue;
+                    if ((ra == null && rb == null) || ra == rb || a.transform.root == b.transform.root || ignored.Contains((a, b))) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
                     if (a.bounds.Intersects(b.bounds)) now.Add((a, b));
@@ -191,6 +206,41 @@ namespace UnityEngine
                 if (pair.Item1 != null && pair.Item2 != null) Send(pair, "Exit");
             touching.Clear();
             touching.UnionWith(now);
+            foreach (var rb in bodies) if (!rb.isKinematic && rb.Free) Stop(rb, live);
+        }
+
+        private static void Hold(Joint joint)
+        {
+            Rigidbody own = joint.GetComponent<Rigidbody>(), other = joint.connectedBody;
+            if (own == null || own.isKinematic) return;
+            bool pinned = other == null || other.isKinematic;
+            float mass = pinned ? own.mass : own.mass * other.mass / (own.mass + other.mass);
+            joint.currentForce = (own.velocity - (pinned ? Vector3.zero : other.velocity)) * (mass / Time.fixedDeltaTime);
+            if (joint.currentForce.magnitude > joint.breakForce) { Object.Destroy(joint); return; }
+            if (pinned) { own.velocity = Vector3.zero; return; }
+            own.velocity = other.velocity = (own.velocity * own.mass + other.velocity * other.mass) / (own.mass + other.mass);
+        }
+
+        private static void Stop(Rigidbody body, List<Collider> live)
+        {
+            bool resting = false;
+            foreach (var c in body.GetComponentsInChildren<Collider>().Where(c => live.Contains(c) && !c.isTrigger))
+                foreach (var s in live)
+                {
+                    var sb = s.attachedRigidbody;
+                    if (s.isTrigger || (sb != null && !sb.isKinematic) || s.transform.root == c.transform.root || ignored.Contains((c, s))) continue;
+                    Bounds a = c.bounds, b = s.bounds;
+                    if (!a.Intersects(b)) continue;
+                    float up = b.max.y - a.min.y, down = a.max.y - b.min.y, right = b.max.x - a.min.x, left = a.max.x - b.min.x;
+                    var push = Mathf.Min(up, down) <= Mathf.Min(right, left) + 0.05f ? new Vector3(0, up < down ? up : -down, 0) : new Vector3(right < left ? right : -left, 0, 0);
+                    body.transform.position += push;
+                    var v = body.velocity;
+                    if (v.x * push.x < 0) v.x = 0;
+                    if (v.y * push.y < 0) v.y = 0;
+                    body.velocity = v;
+                    resting |= push.y > 0;
+                }
+            if (resting) body.velocity = new Vector3(body.velocity.x * 0.5f, body.velocity.y, body.velocity.z);
         }
 
         private static void Send((Collider a, Collider b) pair, string phase)
