@@ -11,7 +11,7 @@ public static partial class Scenes
         var scene = SceneManager.GetActiveScene().name;
         Add<PlayerManager>(Obj("PlayerManager"), "PlayerCount", scene.Length > 6 ? int.Parse(scene.Substring(6)) : 2);
         var prefab = PlayerPrefab();
-        LevelMusic();
+        KeptMusicManager();
         PlayerView();
         Box("Ground", 0, -0.5f, 14, 1);
         for (int i = 1; i <= 4; i++)

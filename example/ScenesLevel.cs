@@ -144,7 +144,7 @@ public static partial class Scenes
     {
         var prefab = PlayerPrefab();
         Obj("PlayerManager").AddComponent<PlayerManager>();
-        LevelMusic();
+        KeptMusicManager();
         Add<SetMusicTrackOnStart>(Obj("WorldMusic"), "Track", (Music)LevelManager.CampaignLevels[index].WorldIndex);
         Add<ForcePosition>(Obj("Backdrop", PlayerView()), "Position", new Vector3(0, 0, 30));
         Add<PlayerSpawner>(Obj("PlayerSpawner_1"), "PlayerPrefab", prefab);
@@ -211,21 +211,5 @@ public static partial class Scenes
         var tree = Box("Tree", -7, 1, 0.3f, 2);
         Add<Tree>(tree, "TreeTrunk", tree.GetComponent<Collider>(), "TreeBushes", new List<Collider> { Box("Bush", 0, 1, 1, 1, false, tree).GetComponent<Collider>(), Box("Bush", 0.3f, 1.2f, 1, 1, false, tree).GetComponent<Collider>() });
         Add<MinecartCurveTrack>(Obj("MinecartTrack", null, 30, 0), "Track_XvsY", Curve(0, 0, 2, 1, 4, 0));
-    }
-
-    /// <summary>The MusicManager the menu keeps across scenes, placed as the menu places it (a kept one
-    /// destroys this duplicate): one emitter a Music track, World5 without music.</summary>
-    static void LevelMusic()
-    {
-        var music = Obj("MusicManager");
-        var emitters = new List<StudioEventEmitter>();
-        foreach (var track in Enum.GetNames(typeof(Music)))
-        {
-            var e = Obj(track + "Music", music).AddComponent<StudioEventEmitter>();
-            e.Event = track == "World5" ? "" : "event:/Music/" + track;
-            e.Params = Array.ConvertAll(track == "Menu" ? new[] { "FirstVisit", "Volume" } : new[] { "Volume" }, n => new ParamRef { Name = n });
-            emitters.Add(e);
-        }
-        Add<MusicManager>(music, "MusicEmitters", emitters, "MenuMusic_FadeoutTimeVsVolume", Curve(0, 1, 1, 0), "WorldMusic_FadeoutTimeVsVolume", Curve(0, 1, 2, 0));
     }
 }

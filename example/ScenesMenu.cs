@@ -66,6 +66,28 @@ public static partial class Scenes
             "Face_Scared_NoEyes", new Texture { name = "Scared" }, "Face_WTF_NoEyes", new Texture { name = "WTF" });
         Add<MenuCloudSpawner>(Obj("Clouds"), "Prefab_Cloud", Obj("Cloud", prefabs.gameObject, 50));
 
+        KeptMusicManager();
+        var fader = Obj("ScreenFader", canvas);
+        fader.AddComponent<Image>();
+        fader.AddComponent<ScreenFader>();
+
+        Set(menu, "MainMenuPanel", main, "LevelSelectPanel", levels, "SettingsPanel", settings, "TitleTextImage", title.GetComponent<Image>(),
+            "LevelToggleGroup", group, "WorldPanel_1", worlds[0], "WorldPanel_2", worlds[1], "WorldPanel_3", worlds[2], "WorldPanel_4", worlds[3], "WorldPanel_5", worlds[4], "MaxWorld", 4,
+            "WorldDecrementButton", MenuButton(levels, "PrevWorld", menu.DecrementSelectedLevel), "WorldIncrementButton", MenuButton(levels, "NextWorld", menu.IncrementSelectedLevel),
+            "GoToLevelButton", MenuButton(levels, "GoToLevel", menu.LoadSelectedLevel), "LocalUserRecordText", Obj("Record", levels.gameObject).AddComponent<Text>(),
+            "TimeChallengeText", Obj("TimeChallenge", levels.gameObject).AddComponent<Text>(), "SelectionStatusObject", status,
+            "SelectionStatusBadgeReqText", Obj("BadgeRequirement", status).AddComponent<Text>(),
+            "TransitionEffectLevelGoal", goal, "StartPos", start.transform, "EndPos", Obj("GoalEnd", null, 0, 0, -20).transform, "MenuCamera", camera.AddComponent<Camera>(),
+            "Settings_Blood", MenuToggle(settings, "Blood", menu.Settings_OnToggle_Blood),
+            "Settings_MusicVolume", MenuSlider(settings, "MusicVolume", menu.Settings_OnSlider_MusicVolume), "Settings_SoundVolume", MenuSlider(settings, "SoundVolume", menu.Settings_OnSlider_SoundVolume));
+        MenuButton(levels, "LevelSelectBack", menu.TransitionLevelSelectToMainMenuPanel);
+        MenuButton(settings, "SettingsBack", menu.TransitionSettingsToMainMenuPanel);
+    }
+
+    /// <summary>The MusicManager the menu keeps across scenes, placed alike in every scene (a kept one
+    /// destroys a later duplicate): one emitter a Music track, World5 without music.</summary>
+    static void KeptMusicManager()
+    {
         var music = Obj("MusicManager");
         var emitters = new List<StudioEventEmitter>();
         foreach (var track in System.Enum.GetNames(typeof(Music)))
@@ -76,21 +98,6 @@ public static partial class Scenes
             emitters.Add(e);
         }
         Add<MusicManager>(music, "MusicEmitters", emitters, "MenuMusic_FadeoutTimeVsVolume", Curve(0, 1, 1, 0), "WorldMusic_FadeoutTimeVsVolume", Curve(0, 1, 2, 0));
-        var fader = Obj("ScreenFader", canvas);
-        fader.AddComponent<Image>();
-        fader.AddComponent<ScreenFader>();
-
-        Set(menu, "MainMenuPanel", main, "LevelSelectPanel", levels, "SettingsPanel", settings, "TitleTextImage", title.GetComponent<Image>(),
-            "LevelToggleGroup", group, "WorldPanel_1", worlds[0], "WorldPanel_2", worlds[1], "WorldPanel_3", worlds[2], "WorldPanel_4", worlds[3], "WorldPanel_5", worlds[4],
-            "WorldDecrementButton", MenuButton(levels, "PrevWorld", menu.DecrementSelectedLevel), "WorldIncrementButton", MenuButton(levels, "NextWorld", menu.IncrementSelectedLevel),
-            "GoToLevelButton", MenuButton(levels, "GoToLevel", menu.LoadSelectedLevel), "LocalUserRecordText", Obj("Record", levels.gameObject).AddComponent<Text>(),
-            "TimeChallengeText", Obj("TimeChallenge", levels.gameObject).AddComponent<Text>(), "SelectionStatusObject", status,
-            "SelectionStatusBadgeReqText", Obj("BadgeRequirement", status).AddComponent<Text>(),
-            "TransitionEffectLevelGoal", goal, "StartPos", start.transform, "EndPos", Obj("GoalEnd", null, 0, 0, -20).transform, "MenuCamera", camera.AddComponent<Camera>(),
-            "Settings_Blood", MenuToggle(settings, "Blood", menu.Settings_OnToggle_Blood),
-            "Settings_MusicVolume", MenuSlider(settings, "MusicVolume", menu.Settings_OnSlider_MusicVolume), "Settings_SoundVolume", MenuSlider(settings, "SoundVolume", menu.Settings_OnSlider_SoundVolume));
-        MenuButton(levels, "LevelSelectBack", menu.TransitionLevelSelectToMainMenuPanel);
-        MenuButton(settings, "SettingsBack", menu.TransitionSettingsToMainMenuPanel);
     }
 
     static RectTransform MenuPanel(string name, GameObject parent, float x)

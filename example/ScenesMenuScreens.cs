@@ -20,8 +20,7 @@ public static partial class Scenes
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.AddComponent<ScreenSpaceAmbientOcclusion>();
-        var music = Obj("MusicManager");
-        Add<MusicManager>(music, "MusicEmitters", new List<StudioEventEmitter> { music.AddComponent<StudioEventEmitter>() });
+        KeptMusicManager();
         var pm = Obj("PlayerManager").AddComponent<PlayerManager>();
         var canvas = Obj("Canvas");
         var manager = canvas.AddComponent<UIManagerMenu>();

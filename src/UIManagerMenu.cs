@@ -28,6 +28,7 @@ public class UIManagerMenu : MonoBehaviour
 
     private UIScreen currentScreen;
     private ScreenTransitionDirection transitionDirection = ScreenTransitionDirection.Right;
+    private float transitionEndTime;
 
     /// <summary>
     /// Loads the save and settings files before any screen reads them, as the menu does.
@@ -55,9 +56,15 @@ public class UIManagerMenu : MonoBehaviour
 
     /// <summary>
     /// Slides the current screen out and the given one in, then makes it the current screen.
+    /// Does nothing for the current screen or while a slide is still running.
     /// </summary>
     public void TransitionToScreen(UIScreen screen)
     {
+        if (screen == currentScreen || Time.unscaledTime < transitionEndTime)
+        {
+            return;
+        }
+        transitionEndTime = Time.unscaledTime + SBMConstants.UIPanelTransitionsDuration;
         if (currentScreen != null)
         {
             currentScreen.TransitionOut(Opposite(transitionDirection));
@@ -69,11 +76,12 @@ public class UIManagerMenu : MonoBehaviour
 
     /// <summary>
     /// Goes back to the current screen's PreviousScreen, which comes in from its
-    /// DirectionToPreviousScreen. Does nothing on a screen with no previous one.
+    /// DirectionToPreviousScreen. Does nothing on a screen with no previous one or while a slide
+    /// is still running.
     /// </summary>
     public void TransitionToPreviousScreen()
     {
-        if (currentScreen.PreviousScreen == null)
+        if (currentScreen.PreviousScreen == null || Time.unscaledTime < transitionEndTime)
         {
             return;
         }

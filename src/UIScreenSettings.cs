@@ -127,6 +127,7 @@ public class UIScreenSettings : UIScreen
 	void Start()
 	{
 		settings_antialiasing = SaveLoad.GetSettings_Antialiasing();
+		settings_vsync = SaveLoad.GetSettings_VSync();
 		settings_ShadowQuality = SaveLoad.GetSettings_ShadowQuality();
 		settings_ShadowResolution = SaveLoad.GetSettings_ShadowResolution();
 		settings_AmbientOcclusion = SaveLoad.GetSettings_AmbientOcclusion() ? 1 : 0;
@@ -134,6 +135,7 @@ public class UIScreenSettings : UIScreen
 		settings_VolumeSound = SaveLoad.GetSettings_VolumeSound();
 
 		SetUI_AntialiasingLevel(settings_antialiasing);
+		SetUI_VSync(settings_vsync);
 		SetUI_ShadowQuality(settings_ShadowQuality);
 		SetUI_ShadowResolution(settings_ShadowResolution);
 		SetUI_AmbientOcclusion(settings_AmbientOcclusion == 1 ? true : false);

@@ -5,6 +5,7 @@ using System.Linq;
 using FMODUnity;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
@@ -30,14 +31,15 @@ public class MenuScreensTests : EngineTest
     public void J6_ScreenNavigation_SlidesInSelectsDefaultAndGoesBack()
     {
         Open();
+        Run("click Players_1");
+        Assert.Equal("Button_SP_Campaign", Selected);
         Run("click Players_1", "frames 10");
         Assert.InRange(O("Screen_Gamemode").transform.position.x, 1f, 799f);
         Assert.InRange(O("Screen_PlayerSelect").transform.position.x, -799f, -1f);
         Run("frames 20");
         Assert.Equal(0f, O("Screen_Gamemode").transform.position.x);
         Assert.False(O("Screen_PlayerSelect").activeInHierarchy);
-        Assert.Equal("Button_SP_Campaign", Selected);
-        Run("click Back", "frames 30");
+        Run("click Back", "frames 5", "click Players_1", "frames 30");
         Assert.True(O("Screen_PlayerSelect").activeInHierarchy);
         Assert.False(O("Screen_Gamemode").activeInHierarchy);
         Assert.Equal("Players_1", Selected);
@@ -64,7 +66,7 @@ public class MenuScreensTests : EngineTest
     public void J8_Campaign_OpensOnLastPlayedLevelWithDetailsAndPagesWorlds()
     {
         SaveLoad.SetLastPlayedCampaignLevel(15);
-        SaveLoad.SetCampaignLevelTimeRecord(15, 83456);
+        SaveLoad.SetCampaignLevelTimeRecord(15, 83450);
         SaveLoad.SetBadgeUnlocked_CampaignLevel(15, BadgeType.Carrot);
         SaveLoad.SaveAll();
         Open("Players_1", "Button_SP_Campaign");
@@ -96,14 +98,15 @@ public class MenuScreensTests : EngineTest
         Assert.True(O("Screen_LevelDetails").activeInHierarchy);
         Assert.False(O("Screen_LevelSelect").activeInHierarchy);
         Assert.Equal("Level_5", Screen<UIScreenLevelSelect>().GetSelectedLevelScenePath());
-        Run("click Back", "frames 30", "click Level 33", "frames 30");
-        Assert.Equal("Level_33", Screen<UIScreenLevelSelect>().GetSelectedLevelScenePath());
+        Run("click Back", "frames 30", "click Level 7", "frames 30", "click Button_Play", "frames 2");
+        Assert.Equal("Level_7", SceneManager.GetActiveScene().name);
+        Assert.True(O("World1Music").GetComponent<StudioEventEmitter>().IsPlaying());
     }
 
     [Fact]
     public void J10_Settings_StepAreAppliedAndKeptInSettingsFile()
     {
-        Open("Button_Settings", "Antialiasing_Up", "Antialiasing_Up", "ShadowQuality_Up", "AmbientOcclusion_Down", "VolumeMusic_Down");
+        Open("Button_Settings", "Antialiasing_Up", "Antialiasing_Up", "VSync_Up", "ShadowQuality_Up", "AmbientOcclusion_Down", "VolumeMusic_Down");
         Assert.Equal("4x", Text("Text_Antialiasing"));
         Assert.Equal(4, QualitySettings.antiAliasing);
         Assert.Equal("High", Text("Text_ShadowQuality"));
@@ -111,9 +114,12 @@ public class MenuScreensTests : EngineTest
         Assert.Equal("Off", Text("Text_AmbientOcclusion"));
         Assert.False(O("MainCamera").GetComponent<ScreenSpaceAmbientOcclusion>().enabled);
         Assert.Equal("90%", Text("Text_VolumeMusic"));
-        Assert.Equal(0.9f, O("MusicManager").GetComponent<StudioEventEmitter>().Params.First(p => p.Name == "Volume").Value);
+        Assert.Equal(0.9f, O("MenuMusic").GetComponent<StudioEventEmitter>().Params.First(p => p.Name == "Volume").Value);
         Assert.Contains("Settings.ShadowQuality: High", File("SBM_Settings.set"));
         Assert.Contains("Settings.VolumeMusic: 0.9", File("SBM_Settings.set"));
+        Engine.Reset();
+        Open("Button_Settings");
+        Assert.Equal("On", Text("Text_VSync"));
     }
 
     [Fact]

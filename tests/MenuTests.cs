@@ -30,19 +30,22 @@ public class MenuTests : EngineTest
     [Fact]
     public void J2_MenuOpensOnTheLastLevelWithItsRecordAndSlidesBetweenPanels()
     {
-        foreach (var level in new[] { 1, 2, 3, 4 })
+        foreach (var level in Enumerable.Range(1, 12))
             foreach (var badge in new[] { BadgeType.Completion, BadgeType.TimeAttack, BadgeType.Carrot }) SaveLoad.SetBadgeUnlocked_CampaignLevel(level, badge);
-        SaveLoad.SetCampaignLevelTimeRecord(12, 83456);
+        SaveLoad.SetCampaignLevelTimeRecord(35, 45670);
         SaveLoad.SaveAll();
-        PlayerPrefs.SetInt("lastlevel", 12);
+        PlayerPrefs.SetInt("lastlevel", 35);
         PlayerPrefs.Save();
         Start("Menu");
         Run("frames 5");
-        Assert.Contains("text \"x12\"", Show("BadgeCount"));
-        Assert.Contains("on True", Show("Level_12"));
-        Assert.Contains("text \"01:23:45\"", Show("Record"));
+        Assert.Contains("text \"x36\"", Show("BadgeCount"));
+        Assert.Contains("on True", Show("Level_35"));
+        Assert.Contains("text \"00:45:67\"", Show("Record"));
         Assert.Contains("text \"01:00:00\"", Show("TimeChallenge"));
         Assert.Contains("interactable True", Show("GoToLevel"));
+        Assert.False(Obj("NextWorld").activeSelf);
+        Run("click PrevWorld");
+        Assert.True(Obj("NextWorld").activeSelf);
         Run("click Play", "frames 60");
         Assert.Equal(new Vector2(-1920, 0), Obj("MainMenuPanel").GetComponent<RectTransform>().anchoredPosition);
         Assert.Equal(Vector2.zero, Obj("LevelSelectPanel").GetComponent<RectTransform>().anchoredPosition);
@@ -144,8 +147,8 @@ public class MenuTests : EngineTest
     {
         OpenLevelSelect();
         Assert.False(Obj("PrevWorld").activeSelf);
-        Run("click NextWorld", "click NextWorld");
-        Assert.Contains("on True", Show("Level_21"));
+        Run("click NextWorld", "click NextWorld", "click NextWorld");
+        Assert.Contains("on True", Show("Level_31"));
         Assert.False(Obj("NextWorld").activeSelf);
         Assert.True(Obj("PrevWorld").activeSelf);
     }

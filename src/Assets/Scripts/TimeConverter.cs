@@ -8,11 +8,11 @@ namespace Assets.Scripts
         /// </summary>
         public static string ConvertMillisecondsToStopwatchString(int ms)
         {
-            var minutes = (int)(ms / 1000f / 60f); //drop the decimal point
-            var seconds = (int)((ms / 1000f) % 60f); //drop the full numbers
-            // Fractional second; for 83456 this is about 0.456, truncated to 45 centiseconds.
-            var milisec = (ms / 1000f) - (int)(ms / 1000f);
-            var centiseconds = (int)(milisec * 100f);
+            var minutes = ms / 60000; //drop the decimal point
+            var seconds = ms / 1000 % 60; //drop the full numbers
+            // Milliseconds past the second; for 83456 this is 456, truncated to 45 centiseconds.
+            var milisec = ms % 1000;
+            var centiseconds = milisec / 10;
             return string.Format("{0:00}:{1:00}:{2:00}", minutes, seconds, centiseconds);
         }
     }
