@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 public static class Program
 {
-    const string Usage = "commands: frames N | press NAME | hold NAME | release NAME | axis NAME VALUE | mouse X Y | scroll Y | click NAME | submit | move NAME | slide NAME VALUE | show NAME | track NAME X";
+    const string Usage = "commands: frames N | press NAME | hold NAME | release NAME | axis NAME VALUE | mouse X Y | scroll Y | click NAME | hover [NAME] | submit | move NAME | slide NAME VALUE | show NAME | track NAME X";
 
     public static void Main(string[] args)
     {
@@ -43,6 +43,7 @@ public static class Program
             case "mouse" when words.Length == 3: Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2])); break;
             case "scroll" when words.Length == 2: Input.mouseScrollDelta = new Vector2(0, float.Parse(words[1])); break;
             case "click" when name != null: Click(rest); break;
+            case "hover": Hover(rest); break;
             case "submit" when EventSystem.current?.currentSelectedGameObject != null: EventSystem.Submit(EventSystem.current.currentSelectedGameObject); break;
             case "move" when name != null && EventSystem.current?.currentSelectedGameObject != null: EventSystem.Move(EventSystem.current.currentSelectedGameObject, Find(rest)); break;
             case "slide" when words.Length == 3 && Find(name)?.GetComponent<Slider>() is Slider slider: slider.value = float.Parse(words[2]); break;
@@ -66,6 +67,13 @@ public static class Program
         var go = Find(name);
         if (go == null || !go.activeInHierarchy) Console.WriteLine("no active object " + name);
         else EventSystem.Click(go);
+    }
+
+    static void Hover(string name)
+    {
+        var go = name == "" ? null : Find(name);
+        if (name != "" && (go == null || !go.activeInHierarchy)) Console.WriteLine("no active object " + name);
+        else EventSystem.Hover(go);
     }
 
     /// <summary>The object's active state, position, and its Text, Image colour, Toggle or Slider value.</summary>

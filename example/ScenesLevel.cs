@@ -163,7 +163,7 @@ public static partial class Scenes
         token.AddComponent<AudioSource>();
         Add<HiddenToken>(token, "CarrotModel", Obj("TokenModel", token), "ScaleVsTimeSinceFound", Curve(0, 1, 1.5f, 0), "RotRateVsTimeSinceFound", Curve(0, 90, 1.5f, 720));
         var goal = Box("LevelGoal", -3.5f, 0.6f, 1, 1, true);
-        goal.AddComponent<StudioEventEmitter>().Params = Array.ConvertAll(new[] { "Volume", "Parameter 1", "End" }, n => new ParamRef { Name = n });
+        goal.AddComponent<StudioEventEmitter>().Params = MenuParams("Parameter 1", "End", "Volume");
         var wormhole = Obj("Wormhole", goal);
         Add<LevelGoal>(goal, "Model", wormhole, "PlayerLerpEndTarget", wormhole.transform, "RagdollSuckInTimeVsRagdollScale", Curve(0, 1, 1, 0), "EndTimeVsWormholeScale", Curve(0, 1, 1, 0));
 
@@ -196,6 +196,9 @@ public static partial class Scenes
     {
         Add<FloatBetweenPoints>(Obj("FloatingIsland", null, -6, 3), "HeightVsTime", Curve(0, 0, 0.5f, 0.5f, 1, 0), "Duration", 2f);
         Add<LightIntensityVsTime>(Obj("Lantern", null, -1, 2).AddComponent<Light>().gameObject, "IntensityVsTime", Curve(0, 0.5f, 1, 1, 2, 0.5f));
+        var cloudPath = Obj("CloudPath", null, 0, 10, 25);
+        Add<CloudSpawner>(cloudPath, "CloudPrefabs", new List<GameObject> { Obj("LevelCloud", prefabs.gameObject) }, "StartBounds", Box("CloudStart", -30, 0, 4, 6, true, cloudPath).GetComponent<BoxCollider>(),
+            "EndBounds", Box("CloudEnd", 50, 0, 4, 6, true, cloudPath).GetComponent<BoxCollider>(), "SpawnedClouds", new List<GameObject>());
         Add<MoveVsTime>(Obj("Cloud", null, -10, 6, 5), "TimeVsOffsetX", Curve(0, 0, 10, 5), "TimeVsOffsetY", Curve(0, 0, 1, 0), "TimeVsOffsetZ", Curve(0, 0, 1, 0));
         Add<ForceRotation>(Obj("Sun").AddComponent<Light>().gameObject, "Rotation", new Vector3(50, -30, 0), "TransformType", TransformType.World, "UpdateType", UpdateType.LateUpdate);
         var branch = Box("Branch", -8, 2, 1, 0.2f);

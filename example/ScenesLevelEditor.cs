@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static partial class Scenes
@@ -18,6 +19,14 @@ public static partial class Scenes
         }
         var ui = Add<LevelEditorUI>(canvas, "InstructionsText", Obj("Instructions", canvas).AddComponent<Text>(), "ToolboxPanel", toolbox,
             "ToolboxButtonsPanel", toolbox.gameObject);
+        // The toolbox panel's EventTrigger tells the UI when the pointer is over it.
+        var trigger = toolbox.gameObject.AddComponent<EventTrigger>();
+        foreach (var (id, call) in new (EventTriggerType, Action)[] { (EventTriggerType.PointerEnter, ui.OnMouseEnterToolbox), (EventTriggerType.PointerExit, ui.OnMouseExitToolbox) })
+        {
+            var entry = new EventTrigger.Entry { eventID = id };
+            entry.callback.AddListener(e => call());
+            trigger.triggers.Add(entry);
+        }
 
         var killZone = Block<LevelBlockKillZone>("KillZone", LevelBlockType.KillZone);
         killZone.AddComponent<MeshRenderer>();

@@ -37,11 +37,17 @@ public class CampaignGameManager : GameManager
     private bool restartPending;
     private bool levelComplete;
 
+    /// <summary>
+    /// The menu loads the save; a level started on its own loads it here, before any Start reads
+    /// it, so its settings apply and completing it keeps the other records.
+    /// </summary>
+    void Awake()
+    {
+        SaveLoad.LoadAll();
+    }
+
     void Start()
     {
-        // The menu loads the save; a level started on its own loads it here, so completing it
-        // keeps the other records.
-        SaveLoad.LoadAll();
         // "Level_7" gives campaign index 7.
         campaignIndex = int.Parse(SceneManager.GetActiveScene().name.Substring("Level_".Length));
         RestartLevel();

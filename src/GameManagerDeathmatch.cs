@@ -38,10 +38,17 @@ public class GameManagerDeathmatch : GameManager
     private Dictionary<Player, int> livesLeft = new Dictionary<Player, int>();
     private bool roundOver;
 
+    /// <summary>
+    /// The menu loads the save (and its deathmatch config); an arena started on its own loads it
+    /// here, before any Start reads it.
+    /// </summary>
+    void Awake()
+    {
+        SaveLoad.LoadAll();
+    }
+
     void Start()
     {
-        // The menu loads the save (and its deathmatch config); an arena started on its own loads it here.
-        SaveLoad.LoadAll();
         foreach (LevelBlockPlayerSpawner spawner in FindObjectsOfType<LevelBlockPlayerSpawner>())
         {
             spawner.RespawnPlayer();

@@ -661,11 +661,7 @@ public class LevelGoal : MonoBehaviour, ILevelRestartable
     #endregion
     void OnDestroy()
     {
-        // Start sets the emitter; a goal unloaded before its first frame has none yet.
-        if (audioEmitter != null)
-        {
-            audioEmitter.Stop();
-        }
+        audioEmitter.Stop();
     }
 
     void ResetAudioEmitter()

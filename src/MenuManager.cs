@@ -663,6 +663,9 @@ public class MenuManager : MonoBehaviour
     /// </summary>
     public void SetSelectedLevelIndex(UILevelButton button)
     {
-        if (button.GetComponent<Toggle>().isOn) SetSelectedLevelButton(button);
+        if (button.GetComponent<Toggle>().isOn)
+        {
+            SetSelectedLevelButton(button);
+        }
     }
 }

@@ -19,7 +19,7 @@ public class UILevelButton : MonoBehaviour
     /// <summary>
     /// Set by SetLockState.
     /// </summary>
-    public bool IsLocked { get; private set; }
+    public bool IsLocked;
 
     void Start()
     {

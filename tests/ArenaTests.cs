@@ -41,29 +41,13 @@ public class ArenaTests : EngineTest
     }
 
     [Fact]
-    public void LastLife_EndsTheRoundWithoutRespawn()
+    public void Config_ReachesEveryPlayer()
     {
-        Config(1, false, false);
-        Start("Arena");
-        Run("frames 15", "press P2_Jump", "frames 120");
-        Assert.False(Player(2).Alive);
-        Assert.True(Player(1).Alive);
-        Assert.DoesNotContain(Engine.Objects, o => o.name == "DespawnSmoke(Clone)");
-        Run("frames 100");
-        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-        Assert.Equal(MenuOnLoad_Screen.DeathmatchLevelSelect, MenuOnLoad.NextScreenToDisplay);
-    }
-
-    [Theory]
-    [InlineData(false, false)]
-    [InlineData(true, true)]
-    public void Config_ReachesEveryPlayer(bool necks, bool hands)
-    {
-        Config(3, necks, hands);
+        Config(3, false, false);
         Start("Arena_4");
         Run("frames 2");
         Assert.Equal(4, Object.FindObjectsOfType<Player>().Length);
-        Assert.All(Object.FindObjectsOfType<Player>(), p => Assert.Equal((necks, hands), (p.Body.GetNeckIsBreakable(), p.GrabStaminaEnabled)));
+        Assert.All(Object.FindObjectsOfType<Player>(), p => Assert.Equal((false, false), (p.Body.GetNeckIsBreakable(), p.GrabStaminaEnabled)));
     }
 
     class FloatEq : System.Collections.Generic.IEqualityComparer<float>

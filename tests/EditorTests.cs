@@ -33,6 +33,8 @@ public class EditorTests : EngineTest
         Run(Cell(1, 1), "press Mouse1");
         Assert.True(Shown(1, 0, "Face_Above") && Shown(1, 0, "TopMesh_Middle") && Shown(0, 0, "TopMesh_LeftCorner"));
 
+        Run("hold Tab", "hover ToolboxPanel", Cell(4, 2), "press Mouse0", "hover", "release Tab");
+        Assert.Null(At(4, 2));
         Paint("Spring", (4, 0));
         Run("press Mouse2", Cell(2, 0), "press Mouse0", Cell(3, 1), "press Mouse0", "press R");
         Assert.Null(At(4, 0));
@@ -40,7 +42,7 @@ public class EditorTests : EngineTest
         Assert.Equal(LevelBlockType.Terrain, At(2, 0).BlockType);
 
         Paint("Spawner", (0, 1), (1, 1), (2, 1));
-        Run("press T", "frames 30", "axis P1_Horizontal 1", "hold P1_Jump", "frames 50", "axis P1_Horizontal 0", "release P1_Jump");
+        Run("press T", "frames 30", "hold P1_Jump", "frames 50", "release P1_Jump");
         Assert.Equal(new[] { "Player 1", "Player 2" }, Players().Select(p => p.name));
         Assert.StartsWith("T - Return", Find<UnityEngine.UI.Text>().text);
         Assert.True(Players()[0].transform.position.x > 0.5f);

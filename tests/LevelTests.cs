@@ -106,7 +106,11 @@ public class LevelTests : EngineTest
         Run("frames 10");
         float island = Named("FloatingIsland").transform.position.y, cloud = Named("Cloud").transform.position.x;
         float light = Named("Lantern").GetComponent<Light>().intensity;
+        var clouds = Engine.Objects.Where(o => o.name == "LevelCloud(Clone)").ToList();
+        var cloudsAt = clouds.Select(c => c.transform.position.x).ToList();
         Run(Tilt);
+        Assert.Equal(20, clouds.Count);
+        Assert.DoesNotContain(clouds.Zip(cloudsAt, (c, x) => c.transform.position.x == x), same => same);
         Assert.NotEqual(island, Named("FloatingIsland").transform.position.y);
         Assert.True(Named("Cloud").transform.position.x > cloud);
         Assert.NotEqual(light, Named("Lantern").GetComponent<Light>().intensity);
@@ -118,8 +122,10 @@ public class LevelTests : EngineTest
     [Fact]
     public void J23_EffectHelpers_ImpactSoundsEffectsRemoveThemselves()
     {
+        File.WriteAllText(Path.Combine(DataFolder, "SBM_Settings.set"), "Settings.VolumeSound: 0.5\n");
         Start("Level_1");
         Run("frames 50");
+        Assert.Equal(0.5f, Named("Waterfall").GetComponent<AudioSource>().volume);
         var rock = Named("Rock");
         Assert.Equal(0.2f, rock.transform.position.y, 2);
         Assert.True(rock.GetComponent<AudioSource>().isPlaying);

@@ -1,5 +1,5 @@
 // Stand-in for the engine's UI event system (UnityEngine.EventSystems): the current selection, event
-// handler interfaces, EventTrigger entries, and host helpers that send a pointer click, submit or move.
+// handler interfaces, EventTrigger entries, and host helpers that send a pointer click, hover, submit or move.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,13 +19,16 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(BaseEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
     public interface IMoveHandler : IEventSystemHandler { void OnMove(BaseEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(BaseEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(BaseEventData eventData); }
 
-    public enum EventTriggerType { PointerClick, Move, Submit }
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerClick, Move, Submit }
 
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current;
         GameObject selected;
+        static GameObject hovered;
 
         public GameObject currentSelectedGameObject { get { return selected; } }
         public void SetSelectedGameObject(GameObject selected) { this.selected = selected; }
@@ -43,6 +46,17 @@ namespace UnityEngine.EventSystems
             if (current != null && sel != null && sel.interactable && sel.navigation.mode != Navigation.Mode.None) current.selected = selGo;
             var target = Handler<IPointerClickHandler>(go);
             if (target != null) Execute<IPointerClickHandler>(target, h => h.OnPointerClick(new BaseEventData(current)));
+        }
+
+        // Host helper: the pointer enters go (null: no object), leaving the one it was on; each gets
+        // the event at its nearest handler up the tree.
+        public static void Hover(GameObject go)
+        {
+            var left = hovered != null ? Handler<IPointerExitHandler>(hovered) : null;
+            hovered = go;
+            if (left != null) Execute<IPointerExitHandler>(left, h => h.OnPointerExit(new BaseEventData(current)));
+            var entered = go != null ? Handler<IPointerEnterHandler>(go) : null;
+            if (entered != null) Execute<IPointerEnterHandler>(entered, h => h.OnPointerEnter(new BaseEventData(current)));
         }
 
         // Host helper: the submit button pressed while go is selected.
@@ -80,7 +94,7 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public class EventTrigger : MonoBehaviour, IPointerClickHandler, ISubmitHandler, IMoveHandler
+    public class EventTrigger : MonoBehaviour, IPointerClickHandler, ISubmitHandler, IMoveHandler, IPointerEnterHandler, IPointerExitHandler
     {
         [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
 
@@ -102,5 +116,7 @@ namespace UnityEngine.EventSystems
         public void OnPointerClick(BaseEventData eventData) { Fire(EventTriggerType.PointerClick, eventData); }
         public void OnSubmit(BaseEventData eventData) { Fire(EventTriggerType.Submit, eventData); }
         public void OnMove(BaseEventData eventData) { Fire(EventTriggerType.Move, eventData); }
+        public void OnPointerEnter(BaseEventData eventData) { Fire(EventTriggerType.PointerEnter, eventData); }
+        public void OnPointerExit(BaseEventData eventData) { Fire(EventTriggerType.PointerExit, eventData); }
     }
 }

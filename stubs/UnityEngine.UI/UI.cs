@@ -53,13 +53,13 @@ namespace UnityEngine.UI
         bool on;
 
 
-        // In a group, turning one on turns the others off; without allowSwitchOff the last one on stays on.
+        // In a group, turning one on turns the others off, and the last one on stays on.
         public bool isOn
         {
             get { return on; }
             set
             {
-                if (group != null && !value && !group.allowSwitchOff && !group.ActiveToggles().Any(t => t != this)) value = true;
+                if (group != null && !value && !group.ActiveToggles().Any(t => t != this)) value = true;
                 if (value == on) return;
                 on = value;
                 if (on && group != null)
@@ -74,8 +74,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
-
         // The toggles of this group on active objects that are on.
         public IEnumerable<Toggle> ActiveToggles()
         {
@@ -87,7 +85,6 @@ namespace UnityEngine.UI
     {
         [System.Serializable] public class SliderEvent : UnityEvent<float> { }
 
-        public float minValue = 0f, maxValue = 1f;
         public SliderEvent onValueChanged = new SliderEvent();
         float current;
 
@@ -97,7 +94,7 @@ namespace UnityEngine.UI
             get { return current; }
             set
             {
-                value = Mathf.Clamp(value, minValue, maxValue);
+                value = Mathf.Clamp01(value);
                 if (value == current) return;
                 current = value;
                 onValueChanged.Invoke(current);

@@ -162,8 +162,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopAllCoroutines() { Engine.coroutines.RemoveAll(c => c.owner == this); }
-
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -176,14 +174,11 @@ namespace UnityEngine
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : Engine.FrameTime * timeScale; } }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static int frameCount { get; internal set; }
     }
 
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
-        public static void LogError(object message) { Console.WriteLine(message); }
     }
 
     /// <summary>
@@ -217,7 +212,6 @@ namespace UnityEngine
         public static void Step()
         {
             inFrame = true;
-            Time.frameCount++;
             Time.unscaledTime += FrameTime;
             Time.time += Time.deltaTime;
             fixedTimeOwed += Time.deltaTime;
@@ -300,7 +294,8 @@ namespace UnityEngine
             if (m == null) return;
             object result;
             try { result = m.Invoke(c, m.GetParameters().Length == 1 ? new[] { arg } : null); }
-            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+            // As the engine does, an exception in a message is logged and the frame goes on.
+            catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); return; }
             if (result is IEnumerator routine) mb.StartCoroutine(routine);
         }
 

@@ -104,7 +104,7 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene { public string name { get; internal set; } }
 
-    public class AsyncOperation { public bool isDone { get { return Engine.pendingScene == null; } } }
+    public class AsyncOperation { }
 
     /// <summary>Loads a scene at the end of the current frame (at once outside a frame): drops every
     /// object not kept with DontDestroyOnLoad, then has the host's Engine.SceneBuilder build it.</summary>
