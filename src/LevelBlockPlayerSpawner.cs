@@ -112,6 +112,8 @@ public class LevelBlockPlayerSpawner : LevelBlock {
   public override void OnLevelStart() {
     if (SpawnerEnabled() && spawnedPlayer == null) {
       RespawnPlayer();
+    } else if (spawnedPlayer != null) {
+      spawnedPlayer.Body.SetFrozen(false);
     }
     SetSpawnerUIImageVisible(false);
   }
@@ -141,6 +143,7 @@ public class LevelBlockPlayerSpawner : LevelBlock {
     spawnedPlayer.transform.rotation = Quaternion.Euler(0, 0, spawnAngle);
     spawnedPlayer.PlayerIndex = PlayerIndex;
     spawnedPlayer.OnRespawn();
+    spawnedPlayer.Body.SetFrozen(false);
 
     // Any player still holding this ragdoll drops it, so the respawned player isn't dragged along.
     var grabber = GameObject

@@ -634,7 +634,7 @@ public class MenuManager : MonoBehaviour
     {
         PlayerPrefs.SetFloat("musicvolume", newValue);
         PlayerPrefs.Save();
-        MusicManager.Instance.OnMusicVolumeChanged(newValue);
+        SaveLoad.SetVolumeMusic(newValue);
         // A music volume of exactly 0 gets its own ragdoll expression.
         if (newValue == 0)
         {
@@ -650,6 +650,7 @@ public class MenuManager : MonoBehaviour
     {
         PlayerPrefs.SetFloat("soundvolume", newValue);
         PlayerPrefs.Save();
+        SaveLoad.SetVolumeSound(newValue);
     }
 
     public void TransitionToQuit()

@@ -48,6 +48,12 @@ public class EditorTests : EngineTest
         Assert.True(Players()[0].transform.position.x > 0.5f);
         Run("press R");
         Assert.Equal(new Vector3(0, 1.24f), Players()[0].transform.position);
+        Run("press T", Cell(0, 0), "press Mouse1");
+        Paint("KillZone", (0, -2));
+        Run("press T", "frames 60");
+        Assert.True(Players()[0].transform.position.y < -1);
+        Run("press R", "frames 10");
+        Assert.True(Players()[0].transform.position.y < 1.2f);
         Run("press T", "press Y", "frames 1");
         Assert.Empty(Players());
         Assert.StartsWith("T - Test level", Find<UnityEngine.UI.Text>().text);

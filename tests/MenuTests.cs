@@ -82,6 +82,10 @@ public class MenuTests : EngineTest
         Assert.Equal(0.3f, PlayerPrefs.GetFloat("soundvolume"));
         Assert.Equal(0, PlayerPrefs.GetInt("blood", 1));
         Assert.Contains("musicvolume\t0.6", File.ReadAllText(Path.Combine(DataFolder, "PlayerPrefs.txt")));
+        SceneManager.LoadScene("Menu");
+        Run("frames 5");
+        Assert.Equal(0.6f, MenuMusic.Params.First(p => p.Name == "Volume").Value);
+        Assert.Equal(0.3f, Obj("SoundVolume").GetComponent<UnityEngine.UI.Slider>().value);
     }
 
     [Fact]
