@@ -78,6 +78,8 @@ public class LevelEditor : MonoBehaviour
             UpdateBlockRotating();
             UpdatePlayerClearing();
             UpdateGrabbedBlock();
+            // The scroll delta is read once a frame, so the camera moves here and not in the fixed step.
+            UpdateCameraMovement();
         }
         else
         {
@@ -98,7 +100,6 @@ public class LevelEditor : MonoBehaviour
     {
         if(currentMode != LevelEditorMode.Playtest)
         {
-            UpdateCameraMovement();
             UpdateCursorMovement();
         }
     }
@@ -203,15 +204,16 @@ public class LevelEditor : MonoBehaviour
                 }
             }
             
-            // This runs in the same frame as the drop check above, so after a right-click the held
-            // block is destroyed but grabbedBlock keeps pointing at it.
-            if(Input.GetMouseButtonDown(1)) // deletes the block
+            // This runs in the same frame as the drop check above, so a block dropped this frame is
+            // no longer held and is neither deleted nor rotated.
+            if(Input.GetMouseButtonDown(1) && grabbedBlock != null) // deletes the block
             {
                 DeleteBlock(grabbedBlock);
+                grabbedBlock = null;
                 isMovingBlock = false;
             }
 
-            if(Input.GetKeyDown(KeyCode.R))
+            if(Input.GetKeyDown(KeyCode.R) && grabbedBlock != null)
             {
                 grabbedBlock.OnRotated();
             }

@@ -84,7 +84,9 @@ public class LevelGenerator : MonoBehaviour
                 }
                 else
                 {
-                    detail = GameObject.Instantiate(EdgeDetail_Mid, GenCursorPos + new Vector3((float)i / detailAmount * width, 0),
+                    // Middle pieces are turned the same way as the right piece, so they too are
+                    // placed at their far edge.
+                    detail = GameObject.Instantiate(EdgeDetail_Mid, GenCursorPos + new Vector3((float)(i + 1) / detailAmount * width, 0),
                         Quaternion.Euler(270, 90, 0)) as GameObject;
                     detail.transform.localScale = new Vector3(1, width / detailAmount, 1);
                     detail.transform.parent = this.transform;

@@ -74,6 +74,8 @@ public class EditorTests : EngineTest
         Assert.True(mids.Zip(mids.Skip(1), (a, b) => b - a >= 2).All(x => x));
         Assert.Equal(250, gen.Count(t => t.GetComponent<EditModeSnap>() is EditModeSnap s && !s.enabled));
         Assert.DoesNotContain(gen, t => t.name.StartsWith("Platform") && t.GetComponent<EditModeSnap>().enabled);
+        var details = gen.Where(t => t.name.StartsWith("EdgeDetail")).Select(t => Mathf.Round(Mathf.Min(t.position.x, (t.position + t.up * t.localScale.y).x) * 1000)).ToList();
+        Assert.Equal(details.Count, details.Distinct().Count());
     }
 
     [Fact]
