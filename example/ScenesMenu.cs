@@ -38,7 +38,7 @@ public static partial class Scenes
         for (int w = 0; w < 5; w++)
         {
             worlds[w] = Obj("WorldPanel_" + (w + 1), group.gameObject);
-            worlds[w].SetActive(w < 4); // world 5 has no levels, and SetSelectedWorldPanel hides only panels 1-4
+            worlds[w].SetActive(w < 4); // world 5 has no levels
             for (int n = w * 10 + 1; w < 4 && n <= w * 10 + 10; n++)
             {
                 var go = Obj("Level_" + n, worlds[w]);

@@ -279,11 +279,12 @@ public class MenuManager : MonoBehaviour
 
 	    GameObject panel = null;
 
-        // Only panels 1 to 4 are hidden before the chosen one is shown.
+        // Every panel is hidden before the chosen one is shown.
         WorldPanel_1.SetActive(false);
         WorldPanel_2.SetActive(false);
         WorldPanel_3.SetActive(false);
         WorldPanel_4.SetActive(false);
+        WorldPanel_5.SetActive(false);
 
         CurrentSelectedWorld = worldNumber;
         WorldDecrementButton.gameObject.SetActive(true);
@@ -427,6 +428,9 @@ public class MenuManager : MonoBehaviour
 
     public void TransitionToSettingsPanel()
     {
+        // Shown here, not at Start: the slider's change sets the menu ragdoll's face, which the
+        // ragdoll takes up only in its own Start.
+        this.Settings_MusicVolume.value = SaveLoad.GetSettings_VolumeMusic();
         transitionToSettingsPanel = true;
     }
 
@@ -547,6 +551,10 @@ public class MenuManager : MonoBehaviour
     {
         MusicManager.Instance.OnMusicVolumeChanged(SaveLoad.GetSettings_VolumeMusic());
         this.Settings_SoundVolume.value = SaveLoad.GetSettings_VolumeSound();
+        if (PlayerPrefs.HasKey("blood"))
+        {
+            this.Settings_Blood.isOn = PlayerPrefs.GetInt("blood") == 1;
+        }
     }
 
 

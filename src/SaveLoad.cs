@@ -247,8 +247,10 @@ public static class SaveLoad
         {
             dataKey = LevelDataKeyType.BadgeUnlocked_Carrot;
         }
-        // Any badge type other than TimeAttack or Carrot maps to the Completion key here,
-        // CoopCompletion included.
+        else if (badgeType == BadgeType.CoopCompletion)
+        {
+            dataKey = LevelDataKeyType.BadgeUnlocked_CoopCompletion;
+        }
         return (GetLevelData(LevelID, dataKey) == "True");
     }
 
@@ -274,6 +276,10 @@ public static class SaveLoad
         {
             dataKey = LevelDataKeyType.BadgeUnlocked_Carrot;
         }
+        else if (badgeType == BadgeType.CoopCompletion)
+        {
+            dataKey = LevelDataKeyType.BadgeUnlocked_CoopCompletion;
+        }
         SetLevelData(LevelID, "True", dataKey);
     }
 
@@ -297,19 +303,21 @@ public static class SaveLoad
         {
             dataKey = LevelDataKeyType.BadgeUnlocked_CoopCompletion;
         }
-        // Unlike SetBadgeUnlocked_Level, this one also maps CoopCompletion to its own key.
         SetLevelData(CampaignIndex.ToString(), "True", dataKey);
     }
     #endregion
 
     #region Level: TimeRecord
     /// <summary>
-    /// TryParse writes 0 when the value is missing or unparsable, so no record reads as 0, not -1.
+    /// A missing or unparsable record reads as -1.
     /// </summary>
     public static int GetLevelTimeRecord_ms(string LevelID)
     {
         int timeRecord = -1;
-        int.TryParse(GetLevelData(LevelID, LevelDataKeyType.TimeRecord_ms), out timeRecord);
+        if (int.TryParse(GetLevelData(LevelID, LevelDataKeyType.TimeRecord_ms), out timeRecord) == false)
+        {
+            timeRecord = -1;
+        }
         return timeRecord;
     }
 

@@ -24,6 +24,11 @@ public class TextFader : MonoBehaviour {
     [SerializeField]
     bool StartTransparent = true;
 
+    /// <summary>
+    /// Counts the enables; a fade started before the last enable stops writing and ends.
+    /// </summary>
+    int enableCount;
+
     ///////////////////////////////
     // Monodevelop methods
     ///////////////////////////////
@@ -36,6 +41,7 @@ public class TextFader : MonoBehaviour {
 
     void OnEnable()
     {
+        enableCount++;
         // With StartTransparent off, nothing starts here; looping only begins on enable when texts
         // start hidden.
         if (StartTransparent)
@@ -47,8 +53,7 @@ public class TextFader : MonoBehaviour {
                 text.color = new Color(text.color.r, text.color.g, text.color.b, 0f);
                 if (!OneShot)
                 {
-                    // Each enable starts new coroutines, so enabling repeatedly runs several loops
-                    // on the same text.
+                    // Each enable starts new loops; those of the enable before end.
                     Timing.RunCoroutine(FadeTextInAndOut(text));
                 }
             }
@@ -62,6 +67,7 @@ public class TextFader : MonoBehaviour {
 
     IEnumerator<float> FadeTextInAndOut(Text text)
     {
+        int startedAtEnable = enableCount;
         float elapsed = 0f;
         float t = 0f;
 
@@ -73,7 +79,10 @@ public class TextFader : MonoBehaviour {
             elapsed += Time.deltaTime;
             // A zero duration gives t = infinity, so the phase ends after one frame.
             t = elapsed / fadeInTime;
-            text.color = Color.Lerp(text_transparent, text_opaque, t);
+            if (startedAtEnable == enableCount)
+            {
+                text.color = Color.Lerp(text_transparent, text_opaque, t);
+            }
             yield return Timing.WaitForOneFrame;
         } while (t < 1f);
 
@@ -92,7 +101,10 @@ public class TextFader : MonoBehaviour {
         {
             elapsed += Time.deltaTime;
             t = elapsed / fadeOutTime;
-            text.color = Color.Lerp(text_opaque, text_transparent, t);
+            if (startedAtEnable == enableCount)
+            {
+                text.color = Color.Lerp(text_opaque, text_transparent, t);
+            }
             yield return Timing.WaitForOneFrame;
         } while (t < 1f);
 
@@ -105,9 +117,9 @@ public class TextFader : MonoBehaviour {
             yield return Timing.WaitForOneFrame;
         } while (t < 1f);
 
-        if (!OneShot)
+        if (!OneShot && startedAtEnable == enableCount)
         {
-            // Restarts itself for endless looping; nothing stops it when the object is disabled.
+            // Restarts itself for endless looping, until a later enable starts loops of its own.
             Timing.RunCoroutine(FadeTextInAndOut(text));
         }
     }

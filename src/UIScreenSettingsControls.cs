@@ -42,7 +42,8 @@ public class UIScreenSettingsControls : UIScreen
 			for(int buttonIndex = 0; buttonIndex<20; buttonIndex++)
 			{
 				string controllerButtonInput = "joystick " + controllerIndex + " button " + buttonIndex;
-				if (Input.GetButtonDown(controllerButtonInput))
+				// A key name, not an Input Manager button, so it is read as a key.
+				if (Input.GetKeyDown(controllerButtonInput))
 				{
 					return controllerButtonInput;
 				}

@@ -86,6 +86,9 @@ public class MenuTests : EngineTest
         Run("frames 5");
         Assert.Equal(0.6f, MenuMusic.Params.First(p => p.Name == "Volume").Value);
         Assert.Equal(0.3f, Obj("SoundVolume").GetComponent<UnityEngine.UI.Slider>().value);
+        Run("click Settings");
+        Assert.Equal(0.6f, Obj("MusicVolume").GetComponent<UnityEngine.UI.Slider>().value);
+        Assert.False(Obj("Blood").GetComponent<UnityEngine.UI.Toggle>().isOn);
     }
 
     [Fact]
@@ -124,6 +127,12 @@ public class MenuTests : EngineTest
         Assert.NotEqual(Vector3.zero, Obj("Banner").transform.localPosition);
         Assert.True(Vector3.Distance(Obj("IKT_Hand_R").transform.position, Obj("Ragdoll").transform.position) > 1);
         Assert.True(Obj("HintText").GetComponent<UnityEngine.UI.Text>().color.a > 0);
+        // Enabled again, the hint fades in and holds with no loop of the first enable left.
+        Run("frames 50");
+        Obj("Hint").SetActive(false);
+        Obj("Hint").SetActive(true);
+        Run("frames 75");
+        Assert.Equal(1f, Obj("HintText").GetComponent<UnityEngine.UI.Text>().color.a);
     }
 
     [Fact]

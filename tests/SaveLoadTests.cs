@@ -47,7 +47,10 @@ public class SaveLoadTests : EngineTest
         Assert.Equal(3, SaveLoad.GetCampaignBadgeCount());
         Assert.True(SaveLoad.CampaignBadgeIsUnlocked(2, BadgeType.Carrot));
         Assert.False(SaveLoad.CampaignBadgeIsUnlocked(2, BadgeType.TimeAttack));
+        Assert.True(SaveLoad.CampaignBadgeIsUnlocked(2, BadgeType.CoopCompletion));
+        Assert.False(SaveLoad.CampaignBadgeIsUnlocked(1, BadgeType.CoopCompletion));
         Assert.Equal(83456, SaveLoad.GetCampaignLevelTimeRecord_ms(2));
+        Assert.Equal(-1, SaveLoad.GetCampaignLevelTimeRecord_ms(1));
         Assert.Equal(2, SaveLoad.GetLastPlayedCampaignLevelIndex());
         Assert.Equal(3, SaveLoad.GetConfig_Deathmatch_LivesPerRound());
         Assert.False(SaveLoad.GetConfig_Deathmatch_CrunchyNecks());

@@ -38,10 +38,13 @@ namespace UnityEngine
 
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out var v) ? v : 0f; }
         public static bool GetButton(string buttonName) { return held.Contains(buttonName); }
-        public static bool GetButtonDown(string buttonName) { return down.Contains(buttonName); }
+        /// <summary>A raw joystick button name is a key name, not an Input Manager button: the engine throws.</summary>
+        public static bool GetButtonDown(string buttonName) { if (buttonName.StartsWith("joystick ")) throw new ArgumentException("Input Button " + buttonName + " is not setup."); return down.Contains(buttonName); }
         public static bool GetButtonUp(string buttonName) { return up.Contains(buttonName); }
         public static bool GetKey(KeyCode key) { return held.Contains(key.ToString()); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key.ToString()); }
+        /// <summary>A key by its name, e.g. "joystick 1 button 0".</summary>
+        public static bool GetKeyDown(string name) { return down.Contains(name); }
         public static bool GetMouseButton(int button) { return held.Contains("Mouse" + button); }
         public static bool GetMouseButtonDown(int button) { return down.Contains("Mouse" + button); }
         public static bool anyKeyDown { get { return down.Any(n => Enum.TryParse(n, out KeyCode _)); } }
