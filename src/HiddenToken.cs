@@ -37,8 +37,6 @@ public class HiddenToken : MonoBehaviour, ILevelRestartable
 
 	float TimeSinceFound;
 
-	bool completed;
-
 	public Player GetHeldByPlayer()
 	{
 		return null;
@@ -62,7 +60,6 @@ public class HiddenToken : MonoBehaviour, ILevelRestartable
 			// Resetting while unfound makes the next find play the spin and scale curves from time
 			// zero.
 			TimeSinceFound = 0;
-			completed = false;
 		}
 
 		transform.Rotate(Vector3.up, RotRateVsTimeSinceFound.Evaluate(TimeSinceFound) * Time.deltaTime);
@@ -70,17 +67,11 @@ public class HiddenToken : MonoBehaviour, ILevelRestartable
 		// invisible.
 		transform.localScale = Vector3.one * ScaleVsTimeSinceFound.Evaluate(TimeSinceFound);
 
-		// After EndTime seconds (default 1.5) the model hides. The completed flag allows only one
-		// award here per found period.
+		// After EndTime seconds (default 1.5) the model hides. The token was awarded once, on
+		// pickup.
 		if (TimeSinceFound >= EndTime)
 		{
 			CarrotModel.SetActive(false);
-
-			if (completed == false)
-			{
-				completed = true;
-				CampaignGameManager.Instance.AwardHiddenToken();
-			}
 		}
 		else
 		{

@@ -334,7 +334,7 @@ public class LevelGoal : MonoBehaviour, ILevelRestartable
                     {
                         //Proceed with carrot specific effects if the object was a carrot
                         Carrot carrot = grabRB.GetComponent<Carrot>();
-                        if (carrot != null)
+                        if (carrot != null && !carrot.CapturedByWormhole)
                         {
                             carrot.CapturedByWormhole = true;
                             Timing.RunCoroutine(_SuckCarrotIn(carrot).CancelWith(this.gameObject));
@@ -365,10 +365,9 @@ public class LevelGoal : MonoBehaviour, ILevelRestartable
 
             //Proceed with carrot specific effects if the object was a carrot
             Carrot c = rb.GetComponent<Carrot>();
-            // This also catches a loose carrot touching the goal. A carrot released just above can
-            // therefore start a second suck-in and a second hidden token if its collider enters
-            // before SetCollidable(false).
-            if (c != null)
+            // This also catches a loose carrot touching the goal; a carrot already captured, held or
+            // loose, is not sucked in or awarded again.
+            if (c != null && !c.CapturedByWormhole)
             {
                 c.CapturedByWormhole = true;
                 Timing.RunCoroutine(_SuckCarrotIn(c).CancelWith(this.gameObject));
@@ -593,7 +592,7 @@ public class LevelGoal : MonoBehaviour, ILevelRestartable
         Vector3 RotationRate = Vector3.zero;
 
         //Get duration
-        float duration = LightSuckIn_TimeVsIntensity.Duration();
+        float duration = EndTimeVsWormholeScale.Duration();
         float elapsed = 0;
 
         do
@@ -616,12 +615,15 @@ public class LevelGoal : MonoBehaviour, ILevelRestartable
         } while (elapsed / duration < 1 && !interruptAnimations);
             
         //Final reset of the light animations and effects
-        WormholeParticles.emit = false;
-        // These final steps run even when the animation was interrupted by a restart, and
-        // OnLevelRestart re-enables them right after.
-        EndParticles.enableEmission = false;
-        Light_SuckIn.enabled = false;
-        LightAmbient.enabled = false;
+        // Skipped when a restart interrupted the animation, since OnLevelRestart has already
+        // re-enabled them.
+        if (!interruptAnimations)
+        {
+            WormholeParticles.emit = false;
+            EndParticles.enableEmission = false;
+            Light_SuckIn.enabled = false;
+            LightAmbient.enabled = false;
+        }
     }
     #endregion
 
@@ -667,9 +669,8 @@ public class LevelGoal : MonoBehaviour, ILevelRestartable
     void ResetAudioEmitter()
     {
         audioEmitter.Stop();
-        // Volume here is the raw saved setting, while Start multiplies it by MasterVolume, so
-        // after a reset the level can differ from the level at load.
-        audioEmitter.SetParameter("Volume", PlayerPrefs.GetFloat("soundvolume"));
+        // The same volume as at Start: the saved setting times MasterVolume.
+        audioEmitter.SetParameter("Volume", PlayerPrefs.GetFloat("soundvolume") * MasterVolume);
         audioEmitter.SetParameter("Parameter 1", 0);
         audioEmitter.SetParameter("End", 0);
         audioEmitter.Play();

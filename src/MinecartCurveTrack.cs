@@ -14,9 +14,9 @@ public class MinecartCurveTrack : MonoBehaviour
 	void OnDrawGizmos()
 	{
 		Gizmos.color = Color.blue;
-		// The cast happens before the multiply, so a duration of 1.6 with resolution 2 gives 2
-		// steps, not 3. A duration under 1 gives 0 steps and divides by zero.
-		int steps = (int)Track_XvsY.Duration() * DebugPointResolution;
+		// DebugPointResolution steps per unit of the curve's duration, rounded up so that a
+		// duration under one unit still gives at least one step.
+		int steps = Mathf.CeilToInt(Track_XvsY.Duration() * DebugPointResolution);
 		for (int i = 0; i <= steps; i++)
 		{
 

@@ -28,6 +28,7 @@ public class PlayerCamera : MonoBehaviour
     private float RestartDampTime = 0.15f;
     private float RestartTimeDuration = 2f;
     private Vector3 velocity;
+    private bool isTransitioningOffset;
 
     void OnDrawGizmos()
     {
@@ -63,8 +64,11 @@ public class PlayerCamera : MonoBehaviour
 
             targetPosition = GetCentroidOfPlayers( players );
             // The offset is negative so the camera backs away toward -z as the players spread out.
-            // A new transition coroutine is started on every physics step.
-            TransitionCameraOffset( new Vector3( 0, 0, -PlayerDistanceHorizontalVsCameraZPosition.Evaluate( distance ) ), MultiplayerZoomTransitionDuration );
+            // One transition runs at a time; when it ends, the next one heads for the distance then.
+            if ( !isTransitioningOffset )
+            {
+                TransitionCameraOffset( new Vector3( 0, 0, -PlayerDistanceHorizontalVsCameraZPosition.Evaluate( distance ) ), MultiplayerZoomTransitionDuration );
+            }
         }
         else if (players.Count == 1) // One player, single player mode
         {
@@ -80,8 +84,9 @@ public class PlayerCamera : MonoBehaviour
         // Only the x/y distance picks the smoothing time, so zooming on z does not affect it.
         float distanceToTarget = Vector2.Distance( new Vector2( targetPosition.x + currentOffset.x, targetPosition.y + currentOffset.y ), new Vector2( transform.position.x, transform.position.y ) );
         float smoothTime = DistanceToDesiredPositionVsSmoothTime.Evaluate( distanceToTarget );
-        // While restartTimeElapsed is below RestartTimeDuration (2), a fixed 0.15 replaces the
-        // value from the curve.
+        // For the first RestartTimeDuration (2) seconds, a fixed 0.15 replaces the value from the
+        // curve.
+        restartTimeElapsed += Time.deltaTime;
         if ( restartTimeElapsed < RestartTimeDuration )
         {
             smoothTime = RestartDampTime;
@@ -110,6 +115,7 @@ public class PlayerCamera : MonoBehaviour
         float elapsed = 0;
         float t = 0;
         Vector3 startOffset = currentOffset;
+        isTransitioningOffset = true;
 
         while ( t < 1 )
         {
@@ -119,6 +125,7 @@ public class PlayerCamera : MonoBehaviour
             currentOffset = Vector3.Lerp( startOffset, newOffset, t );
             yield return Timing.WaitForOneFrame;
         }
+        isTransitioningOffset = false;
     }
 
     private Vector3 GetCentroidOfPlayers( List<Player> players )

@@ -30,6 +30,7 @@ public class LevelTests : EngineTest
     static GameObject Named(string name) { return Engine.Objects.First(o => o.name == name); }
     static string Voice() { return P.GetComponentsInChildren<AudioSource>().First(a => a.name == "Voice").clip.name; }
     static float Stamina() { return (float)typeof(Player).GetField("GrabStaminaPoints", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(P); }
+    static int Tokens() { return (int)typeof(CampaignGameManager).GetField("hiddenTokenCount", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<CampaignGameManager>()); }
 
     [Fact]
     public void J16_Playing_ColourRollJumpKickFailGrabAndCamera()
@@ -62,6 +63,8 @@ public class LevelTests : EngineTest
         Run("frames 60");
         Assert.Equal(2, Find<CampaignGameManager>().Players.Count);
         Assert.InRange(Find<PlayerCamera>().transform.position.x, -0.8f, -0.7f);
+        Run("frames 20"); // the zoom to -curve(1.5) is done within its 1 s transition
+        Assert.InRange(Find<PlayerCamera>().transform.position.z, -9.7f, -9.6f);
     }
 
     [Theory]
@@ -88,7 +91,11 @@ public class LevelTests : EngineTest
     public void J18_LevelCompletion_CarrotIntoTheGoalSavesAndOpensLevelSelect()
     {
         Start("Level_1");
-        Run(new[] { "frames 30", "hold P1_Grab" }.Concat(TiltLeft).Concat(Hops(2)).Concat(new[] { "frames 150" }).ToArray());
+        Run("frames 30");
+        Find<HiddenToken>().transform.position = P.transform.position;
+        Run(new[] { "hold P1_Grab" }.Concat(TiltLeft).Concat(Hops(2)).ToArray());
+        Assert.Equal(2, Tokens()); // the token and the carrot, each once
+        Run("frames 150");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.Equal(MenuOnLoad_Screen.CampaignLevelSelect, MenuOnLoad.NextScreenToDisplay);
         Assert.InRange(SaveLoad.GetCampaignLevelTimeRecord_ms(1), 1000, 5000);
