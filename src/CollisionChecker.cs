@@ -27,7 +27,8 @@ public class CollisionChecker : MonoBehaviour {
         var removedobjects = new List<Collider>();
         foreach (var collidingobject in CollidingObjects)
         {
-            if (col == null)
+            // A destroyed collider (equal to null) has no bounds to read; the cleaning below drops it.
+            if (col == null || collidingobject == null)
                 continue;
             // Bounds are axis-aligned boxes, so a collider is dropped only once the boxes stop
             // overlapping. Removals are collected here because changing the list inside foreach
@@ -134,7 +135,7 @@ public class CollisionChecker : MonoBehaviour {
     {
         foreach (var collidingobject in CollidingObjects)
         {
-            if (collidingobject.GetComponent(t) != null)
+            if (collidingobject != null && collidingobject.GetComponent(t) != null)
                 return true;
         }
         return false;

@@ -223,6 +223,8 @@ public class Player : MonoBehaviour
 		// not suppressed.
 		timeSinceLastBleed = MinTimeBetweenBleeds;
 		screamTimerElapsed = MinTimeBetweenScreams;
+		// The invincibility timer starts over instead, so every life begins protected.
+		invincibilityTimeElapsed = 0f;
 
 		Alive = true;
 		input.ResetInput();

@@ -225,7 +225,9 @@ public class PlayerBody : MonoBehaviour
 
         if ( GrabJoint != null )
         {
-            Destroy( GrabJoint );
+            // A full release: collisions with the hands back on, the release callback, the fields
+            // cleared now.
+            DeactivateGrab();
         }
         // The neck is rebuilt on every respawn because breaking it removes its joint.
         ResetNeck();
@@ -649,8 +651,25 @@ public class PlayerBody : MonoBehaviour
     {
         if ( GrabJoint != null )
         {
+            // The old part is released as DeactivateGrab does and the new one grabbed as
+            // ActivateGrab does: hand collisions and the grab callbacks follow the grab.
+            Physics.IgnoreCollision( GrabbedCollider, ArmLower_L.GetComponent<Collider>(), false );
+            Physics.IgnoreCollision( GrabbedCollider, ArmLower_R.GetComponent<Collider>(), false );
+            IPlayerGrabbable obj = GrabbedCollider.GetComponentInChildren( typeof( IPlayerGrabbable ) ) as IPlayerGrabbable;
+            if ( obj != null )
+            {
+                obj.OnReleasedByPlayer( GetComponent<Player>() );
+            }
+
             GrabJoint.connectedBody = newConnectedBody;
             GrabbedCollider = newConnectedBody.GetComponent<Collider>();
+            Physics.IgnoreCollision( GrabbedCollider, ArmLower_L.GetComponent<Collider>(), true );
+            Physics.IgnoreCollision( GrabbedCollider, ArmLower_R.GetComponent<Collider>(), true );
+            obj = GrabbedCollider.GetComponentInChildren( typeof( IPlayerGrabbable ) ) as IPlayerGrabbable;
+            if ( obj != null )
+            {
+                obj.OnGrabbedByPlayer( GetComponent<Player>() );
+            }
         }
     }
 

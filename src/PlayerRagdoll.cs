@@ -237,6 +237,7 @@ public class PlayerRagdoll : MonoBehaviour
         var ps_main = ps.main;
         ps_main.startColor = PlayerColors.GetPlayerColor(PlayerIndex);
 
+        float originalPitch = audioSource.pitch;
         audioSource.pitch = Random.Range(DespawnSmokeSE_PitchMin, DespawnSmokeSE_PitchMax);
         audioSource.PlayOneShot(SE_SmokePoof, SaveLoad.GetSettings_VolumeSound());
 
@@ -264,9 +265,10 @@ public class PlayerRagdoll : MonoBehaviour
         while (elapsed < duration);
 
         // Once the ragdoll is hidden, the scale from before the animation is restored, overriding
-        // the reset done inside SetRagdollVisible.
+        // the reset done inside SetRagdollVisible, and so is the pitch for later collision sounds.
         SetRagdollVisible(false);
         transform.localScale = originalScale;
+        audioSource.pitch = originalPitch;
     }
     #endregion
 }

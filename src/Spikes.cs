@@ -61,6 +61,10 @@ public class Spikes : MonoBehaviour {
 	void Update () {
         soundDelayElapsed += Time.deltaTime;
 
+        // A destroyed collider sends no exit, so it is dropped here, as an exit would.
+        if (ImpaledColliders.RemoveAll(c => c == null) > 0 && ImpaledColliders.Count == 0)
+            SideCollider.gameObject.SetActive(true);
+
         //Constantly "pin" the player to their local Y velocity
         Vector3 spikeUpDir = this.transform.up;
         foreach (Collider col in ImpaledColliders)

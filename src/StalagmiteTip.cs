@@ -78,9 +78,10 @@ public class StalagmiteTip : MonoBehaviour, ILevelRestartable
         List<Player> listOfPlayers = FindObjectsOfType<Player>().ToList();
         foreach (var p in listOfPlayers)
         {
-            // Restart turns collisions with chest and head back on after an impale ignored them.
+            // Restart turns collisions with chest, head and hips back on after an impale ignored them.
             Physics.IgnoreCollision(p.Body.Ragdoll.Chest.GetComponent<Collider>(), rb.GetComponent<Collider>(), false);
             Physics.IgnoreCollision(p.Body.Ragdoll.Head.GetComponent<Collider>(), rb.GetComponent<Collider>(), false);
+            Physics.IgnoreCollision(p.Body.Ragdoll.Hips.GetComponent<Collider>(), rb.GetComponent<Collider>(), false);
         }
     }
 
@@ -165,7 +166,9 @@ public class StalagmiteTip : MonoBehaviour, ILevelRestartable
             // evaluated at 0.5.
             transform.localEulerAngles = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, PrefallTimeVsZRot.Evaluate(elapsed / PrefallAnimDuration));
             yield return Timing.WaitForOneFrame;
-        } while (elapsed / PrefallAnimDuration < 1);
+        } while (elapsed / PrefallAnimDuration < 1 && Released);
+        // A level restart during the wobble clears Released; the reset tip then stays hung.
+        if (!Released) yield break;
         timeSinceFall = 0;
         // The tip stays kinematic until the wobble ends and only then drops under physics.
         rb.isKinematic = false;

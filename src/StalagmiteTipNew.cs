@@ -220,9 +220,9 @@ public class StalagmiteTipNew : MonoBehaviour, ILevelRestartable {
                     // Test for dead ragdoll
                     PlayerRagdoll ragdoll = bodypart.GetComponentInParent<PlayerRagdoll>();
 
-                    // A part can match both the player and ragdoll branches, adding a second joint
-                    // and marker.
-                    if (ragdoll != null) {
+                    // Only when the player branch did not run, so a part that matches both gets one
+                    // joint, one marker and one bleed.
+                    if (ragdoll != null && player == null) {
                         ConfigurableJoint newJoint = gameObject.AddComponent<ConfigurableJoint>();
                         newJoint.connectedBody = ragdoll.GetBodyPart(bodypart.PartType).attachedRigidbody;
                         newJoint.connectedAnchor = newJoint.connectedBody.transform.position;
@@ -263,6 +263,8 @@ public class StalagmiteTipNew : MonoBehaviour, ILevelRestartable {
     IEnumerator<float> IEnum_DoFall() {
 
         interruptFall = false;
+        // Set as the tilt starts too, so a body still moving below does not start another tilt.
+        hasFallen = true;
         float elapsed = 0;
         float duration = PrefallTimeVsZRot.Duration();
 

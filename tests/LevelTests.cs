@@ -16,14 +16,15 @@ public class LevelTests : EngineTest
     static readonly string[] Short = { "press P1_Jump", "frames 20", "axis P1_Roll_Button -1", "frames 5", "axis P1_Roll_Button 0", "frames 20", "press P1_Jump", "frames 45" };
     static string[] Hops(int n) { return Enumerable.Range(0, n).SelectMany(i => new[] { "press P1_Jump", "frames 45" }).ToArray(); }
 
-    /// <summary>Runs commands and returns what the game printed.</summary>
+    /// <summary>Runs commands and returns what the game printed, logged exceptions included.</summary>
     static string Printed(params string[] commands)
     {
-        var old = Console.Out;
+        var (old, oldError) = (Console.Out, Console.Error);
         var text = new StringWriter();
         Console.SetOut(text);
+        Console.SetError(text);
         try { Run(commands); }
-        finally { Console.SetOut(old); }
+        finally { Console.SetOut(old); Console.SetError(oldError); }
         return text.ToString();
     }
 
@@ -41,7 +42,8 @@ public class LevelTests : EngineTest
         Assert.Equal(Find<Carrot>().rb, P.Body.GetGrabbedRigidbody());
         Run("release P1_Grab", "frames 1");
         Assert.False(P.Body.IsGrabbingSomething());
-        Run(Tilt.Skip(1).ToArray());
+        UnityEngine.Object.Destroy(Find<Carrot>().gameObject);
+        Assert.DoesNotContain("Exception", Printed(Tilt.Skip(1).ToArray()));
         Assert.InRange(P.transform.eulerAngles.z, 315, 325);
         Run("hold P1_Jump", "frames 3");
         Assert.False(P.Body.IsCrouched);
@@ -155,6 +157,19 @@ public class LevelTests : EngineTest
         Assert.Equal(new Vector3(32, 1, 0), track.GetTrackPointAtX(2));
         Assert.True(track.GetTrackDirectionAtX(1).x < 0 && track.GetTrackDirectionAtX(1).y < 0);
         Assert.True(track.GetTrackUpAtX(33).y > 0 && track.GetTrackUpAtX(33).x > 0);
+    }
+
+    [Fact]
+    public void StalagmiteTipNew_OneTiltForABodyMovingBelow()
+    {
+        Start("Level_1");
+        Run("frames 1");
+        var tip = Find<StalagmiteTipNew>().transform;
+        Named("Rock").transform.position = tip.position + Vector3.down * 2;
+        Run("frames 20");
+        Assert.Equal(0, tip.eulerAngles.z, 1);
+        Run("frames 10");
+        Assert.False(tip.GetComponent<Rigidbody>().isKinematic);
     }
 
     [Fact]

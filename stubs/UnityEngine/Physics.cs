@@ -86,6 +86,8 @@ namespace UnityEngine
         {
             get
             {
+                // As the engine does, reading a destroyed collider throws.
+                if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
                 var s = transform.lossyScale;
                 var size = LocalSize;
                 var b = new Bounds(transform.TransformPoint(center), new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)));
