@@ -37,6 +37,8 @@ public class HiddenToken : MonoBehaviour, ILevelRestartable
 
 	float TimeSinceFound;
 
+	bool completed;
+
 	public Player GetHeldByPlayer()
 	{
 		return null;
@@ -60,6 +62,7 @@ public class HiddenToken : MonoBehaviour, ILevelRestartable
 			// Resetting while unfound makes the next find play the spin and scale curves from time
 			// zero.
 			TimeSinceFound = 0;
+			completed = false;
 		}
 
 		transform.Rotate(Vector3.up, RotRateVsTimeSinceFound.Evaluate(TimeSinceFound) * Time.deltaTime);
@@ -67,11 +70,17 @@ public class HiddenToken : MonoBehaviour, ILevelRestartable
 		// invisible.
 		transform.localScale = Vector3.one * ScaleVsTimeSinceFound.Evaluate(TimeSinceFound);
 
-		// After EndTime seconds (default 1.5) the model hides. The token was awarded once, on
-		// pickup.
+		// After EndTime seconds (default 1.5) the model hides. The completed flag, set on pickup
+		// where the token is awarded, allows only one award per found period.
 		if (TimeSinceFound >= EndTime)
 		{
 			CarrotModel.SetActive(false);
+
+			if (completed == false)
+			{
+				completed = true;
+				CampaignGameManager.Instance.AwardHiddenToken();
+			}
 		}
 		else
 		{
@@ -94,6 +103,8 @@ public class HiddenToken : MonoBehaviour, ILevelRestartable
 			IsFound = true;
 
 			CampaignGameManager.Instance.AwardHiddenToken();
+			// Awarded on pickup, so the award in Update counts as made.
+			completed = true;
 
 			FoundParticles.SetActive(true);
 
