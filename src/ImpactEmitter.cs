@@ -42,7 +42,7 @@ public class ImpactEmitter : MonoBehaviour
             // first contact point with no rotation.
             for (int i = 0; i < EmissionPerImpact; i++)
             {
-                GameObject go = (GameObject)Instantiate(Emitter, collision.contacts[0].point, Quaternion.identity);
+                Instantiate(Emitter, collision.contacts[0].point, Quaternion.identity);
             }
         }
     }

@@ -135,7 +135,7 @@ public class LevelEditor : MonoBehaviour
                     int xCoord = (int)EditorCursor.transform.position.x;
                     int yCoord = (int)EditorCursor.transform.position.y;
 
-                    LevelBlock block = PlaceBlock(xCoord, yCoord, currentPaintBlock);
+                    PlaceBlock(xCoord, yCoord, currentPaintBlock);
                 }
 
                 
@@ -397,7 +397,7 @@ public class LevelEditor : MonoBehaviour
     #region Block functions
     private LevelBlock PlaceBlock(int xCoord, int yCoord, LevelBlockType blockType)
     {
-        GameObject clone = Instantiate(GetBlockPrefab(blockType), new Vector3(xCoord, yCoord), Quaternion.identity) as GameObject;
+        GameObject clone = Instantiate(GetBlockPrefab(blockType), new Vector3(xCoord, yCoord), Quaternion.identity);
         LevelBlock blockComp = clone.GetComponent<LevelBlock>();
 
         // Coordinate is the grid key that cursor lookups compare against, so it has to match the

@@ -69,7 +69,7 @@ public class LevelGenerator : MonoBehaviour
                 if (i == 0)
                 {
                     detail = GameObject.Instantiate(EdgeDetail_Left, GenCursorPos + new Vector3((float)i / detailAmount * width, 0),
-                        Quaternion.Euler(270, 270, 0)) as GameObject;
+                        Quaternion.Euler(270, 270, 0));
                     detail.transform.localScale = new Vector3(1, width / detailAmount, 1);
                     detail.transform.parent = this.transform;
                 }
@@ -78,7 +78,7 @@ public class LevelGenerator : MonoBehaviour
                     // The right piece is placed at its far edge, (i+1)/n of the width, because it
                     // is turned the other way.
                     detail = GameObject.Instantiate(EdgeDetail_Right, GenCursorPos + new Vector3((float)(i + 1) / detailAmount * width, 0),
-                        Quaternion.Euler(270, 90, 0)) as GameObject;
+                        Quaternion.Euler(270, 90, 0));
                     detail.transform.localScale = new Vector3(1, width / detailAmount, 1);
                     detail.transform.parent = this.transform;
                 }
@@ -87,7 +87,7 @@ public class LevelGenerator : MonoBehaviour
                     // Middle pieces are turned the same way as the right piece, so they too are
                     // placed at their far edge.
                     detail = GameObject.Instantiate(EdgeDetail_Mid, GenCursorPos + new Vector3((float)(i + 1) / detailAmount * width, 0),
-                        Quaternion.Euler(270, 90, 0)) as GameObject;
+                        Quaternion.Euler(270, 90, 0));
                     detail.transform.localScale = new Vector3(1, width / detailAmount, 1);
                     detail.transform.parent = this.transform;
                 }
@@ -121,7 +121,7 @@ public class LevelGenerator : MonoBehaviour
 
     private GameObject GeneratePlatformPart(GameObject prefab, Vector3 position, float width, float height)
     {
-        GameObject clone = GameObject.Instantiate(prefab, position, Quaternion.identity) as GameObject;
+        GameObject clone = GameObject.Instantiate(prefab, position, Quaternion.identity);
         clone.transform.localScale = new Vector3(width, height, 1);
         clone.transform.position = position - new Vector3(0, height);
         clone.transform.parent = this.transform;

@@ -467,7 +467,7 @@ public class LevelGoal : MonoBehaviour, ILevelRestartable
         interruptAnimations = false;
 
         // One burst fires per suck-in, added to the per-frame wormhole particles below.
-        FinaleParticles.Emit((int)BurstParticlesOnSuckIn);
+        FinaleParticles.Emit(BurstParticlesOnSuckIn);
 
         //Unlock lock into a certain Z position
         ragdoll.LockZPosition = false;

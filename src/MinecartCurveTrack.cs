@@ -20,7 +20,7 @@ public class MinecartCurveTrack : MonoBehaviour
 		for (int i = 0; i <= steps; i++)
 		{
 
-			float stepX = Track_XvsY.Duration() * ((float)i / (float)steps);
+			float stepX = Track_XvsY.Duration() * ((float)i / steps);
 			float stepY = Track_XvsY.Evaluate(stepX);
 
 			Gizmos.DrawWireSphere(transform.position + new Vector3(stepX, stepY), 0.05f);
@@ -46,14 +46,11 @@ public class MinecartCurveTrack : MonoBehaviour
 		Vector3 direction = GetTrackDirectionAtX(x - transform.position.x);
 
 		// Rotating the direction by -90 degrees about Z gives the track's normal.
-		Vector3 up = Quaternion.Euler(0, 0, -90) * direction;
-
-		return up;
+		return Quaternion.Euler(0, 0, -90) * direction;
 	}
 
 	public Vector3 GetTrackDirectionAtX(float x)
 	{
-		Vector3 pointAtX = GetTrackPointAtX(x);
 		Vector3 backPoint = GetTrackPointAtX(x - 0.05f);
 		Vector3 forwardPoint = GetTrackPointAtX(x + 0.05f);
 

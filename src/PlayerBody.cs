@@ -210,8 +210,7 @@ public class PlayerBody : MonoBehaviour
 
         if ( Ragdoll == null )
         {
-            GameObject temp = (GameObject)Instantiate( RagdollPrefab );
-            Ragdoll = temp.GetComponent<PlayerRagdoll>();
+            Ragdoll = Instantiate( RagdollPrefab ).GetComponent<PlayerRagdoll>();
             // Needs a Player component on this same object.
             Ragdoll.PlayerIndex = GetComponent<Player>().PlayerIndex;
         }

@@ -168,8 +168,7 @@ public class PlayerCamera : MonoBehaviour
         {
             currentOffset = multiplayerDefaultOffset;
 
-            float z = -PlayerDistanceHorizontalVsCameraZPosition.Evaluate( GetFurthestDistanceBetweenPlayers( players ) );
-            currentOffset.z = z;
+            currentOffset.z = -PlayerDistanceHorizontalVsCameraZPosition.Evaluate( GetFurthestDistanceBetweenPlayers( players ) );
         }
         else
         {

@@ -118,7 +118,7 @@ public class PlayerRagdoll : MonoBehaviour
 
         for (int i = 0; i < bloodCount; i++)
         {
-            GameObject b = Instantiate(BloodPrefab, bleedPosition, Quaternion.identity);
+            Instantiate(BloodPrefab, bleedPosition, Quaternion.identity);
         }
     }
 

@@ -577,7 +577,7 @@ public static class SaveLoad
     public static void SetVSyncCount(int vsynccount)
     {
         // Unity receives 0 or 1, but the unclamped value is the one saved.
-        QualitySettings.vSyncCount = (int)(Mathf.Clamp(vsynccount, 0, 1));
+        QualitySettings.vSyncCount = Mathf.Clamp(vsynccount, 0, 1);
         SetSettings_VSync(vsynccount);
         SaveAll();
     }

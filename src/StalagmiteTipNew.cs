@@ -152,8 +152,7 @@ public class StalagmiteTipNew : MonoBehaviour, ILevelRestartable {
 
         // Search for physical objects
         if (Physics.Raycast(transform.position - (transform.up * StabTipOffset), -transform.up, out hit, FallTriggerRange)) {
-            Rigidbody body = hit.collider.attachedRigidbody;
-            return body;
+            return hit.collider.attachedRigidbody;
         } 
 
         return null;

@@ -89,7 +89,7 @@ public class UIScreenCampaign : UIScreen
 
         // Searches every UILevelButton in the scene, so the button for the last played level must
         // exist and be loaded before this runs.
-        UILevelButton buttonToSelect = (FindObjectsOfType<UILevelButton>().Where(b => b.LevelIndex == campaignIndex).FirstOrDefault()).GetComponent<UILevelButton>();
+        UILevelButton buttonToSelect = FindObjectsOfType<UILevelButton>().Where(b => b.LevelIndex == campaignIndex).FirstOrDefault();
         UnityEventSystem.SetButtonSelected(buttonToSelect.GetComponent<Button>());
         DisplayLevelDetails(buttonToSelect.LevelIndex);
     }

@@ -113,7 +113,6 @@ public class UIScreenSettings : UIScreen
 	}
 	private void SetUI_VolumeMusic(float volume)
 	{
-		float newVolume = volume * 100;
 		// Shows a percentage, for example 0.7 becomes "70%".
 		Text_VolumeMusic.text = Mathf.RoundToInt(volume * 100) + "%";
 	}
