@@ -73,7 +73,7 @@ public static partial class Scenes
 
         Set(menu, "MainMenuPanel", main, "LevelSelectPanel", levels, "SettingsPanel", settings, "TitleTextImage", title.GetComponent<Image>(),
             "LevelToggleGroup", group, "WorldPanel_1", worlds[0], "WorldPanel_2", worlds[1], "WorldPanel_3", worlds[2], "WorldPanel_4", worlds[3], "WorldPanel_5", worlds[4], "MaxWorld", 4,
-            "WorldDecrementButton", MenuButton(levels, "PrevWorld", menu.DecrementSelectedLevel), "WorldIncrementButton", MenuButton(levels, "NextWorld", menu.IncrementSelectedLevel),
+            "WorldDecrementButton", MenuButton(levels, "PrevWorld", menu.DecrementSelectedWorld), "WorldIncrementButton", MenuButton(levels, "NextWorld", menu.IncrementSelectedWorld),
             "GoToLevelButton", MenuButton(levels, "GoToLevel", menu.LoadSelectedLevel), "LocalUserRecordText", Obj("Record", levels.gameObject).AddComponent<Text>(),
             "TimeChallengeText", Obj("TimeChallenge", levels.gameObject).AddComponent<Text>(), "SelectionStatusObject", status,
             "SelectionStatusBadgeReqText", Obj("BadgeRequirement", status).AddComponent<Text>(),

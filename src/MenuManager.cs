@@ -239,8 +239,8 @@ public class MenuManager : MonoBehaviour
 
         // First() throws if no button in the scene has the saved index, so every reachable index
         // needs a button.
-        var allLevels = FindObjectsOfType<UILevelButton>().Where(b => b.LevelIndex == selectedLevelIndex).First();
-        SetSelectedLevelButton(allLevels);
+        var lastLevelButton = FindObjectsOfType<UILevelButton>().Where(b => b.LevelIndex == selectedLevelIndex).First();
+        SetSelectedLevelButton(lastLevelButton);
 
 	    TransitionEffectLevelGoal.gameObject.SetActive(false);
 
@@ -331,13 +331,13 @@ public class MenuManager : MonoBehaviour
 	    LockOverlayPanel.gameObject.SetActive(false);
 	}
 
-    public void IncrementSelectedLevel()
+    public void IncrementSelectedWorld()
 	{
         currentWorldNumber++;
 	    SetSelectedWorldPanel(currentWorldNumber);
 	}
 
-    public void DecrementSelectedLevel()
+    public void DecrementSelectedWorld()
     {
         currentWorldNumber--;
         SetSelectedWorldPanel(currentWorldNumber);
@@ -411,12 +411,12 @@ public class MenuManager : MonoBehaviour
             Timing.RunCoroutine(LerpCameraFOV());
 
             // Scene names follow the pattern "Level_" plus the level index, e.g. "Level_23".
-            FaceOutToScene("Level_" + SelectedLevelButton.LevelIndex);
+            FadeOutToScene("Level_" + SelectedLevelButton.LevelIndex);
             MusicManager.Instance.FadeOutMenuMusic();
         }
     }
 
-    public void FaceOutToScene(string sceneName)
+    public void FadeOutToScene(string sceneName)
     {
         ScreenFader.Instance.FadeOutToScene(sceneName);
     }
