@@ -56,9 +56,9 @@ public class LevelBlockPlayerSpawner : LevelBlock {
   void Start() {
     // The count includes this spawner. A fifth one destroys itself at once, so later lookups no
     // longer see it.
-    var spawners = GameObject.FindObjectsOfType<LevelBlockPlayerSpawner>().Count();
+    var spawnerCount = GameObject.FindObjectsOfType<LevelBlockPlayerSpawner>().Count();
 
-    var tooManySpawners = spawners > MaxPlayerIndex;
+    var tooManySpawners = spawnerCount > MaxPlayerIndex;
     if (tooManySpawners) {
       DestroyImmediate(gameObject);
       return;

@@ -46,26 +46,26 @@ public class MenuCloudSpawner : MonoBehaviour {
             GameObject cloud = Instantiate(Prefab_Cloud, this.transform);
 
             //Determine if cloud is left or right
-            float xRot = Random.Range(0f, 2f) > 1f ? -1 : 1;
+            float xSign = Random.Range(0f, 2f) > 1f ? -1 : 1;
 
             //Determine if cloud is to the front or the back
-            float yRot = Random.Range(0f, 2f) > 1f ? -1 : 1;
+            float zSign = Random.Range(0f, 2f) > 1f ? -1 : 1;
 
             //Move it to a random position in a set rnge
-            cloud.transform.position = new Vector3(xRot * Random.Range(CloudDistanceMin, CloudDistanceMax), 
-                Random.Range(CloudHeightMin, CloudHeightMax), yRot * Random.Range(CloudDistanceMin, CloudDistanceMax));
+            cloud.transform.position = new Vector3(xSign * Random.Range(CloudDistanceMin, CloudDistanceMax), 
+                Random.Range(CloudHeightMin, CloudHeightMax), zSign * Random.Range(CloudDistanceMin, CloudDistanceMax));
 
             //Determine scale (not in z)
             cloud.transform.localScale = Vector4.one * Random.Range(CloudScaleMin, CloudScaleMax);
 
             //Add wandering component
-            OrbitAroundObject paintingMovement = cloud.AddComponent<OrbitAroundObject>();
-                paintingMovement.RotateAround = this.gameObject;
-                paintingMovement.UseUnscaledDeltaTime = true;
+            OrbitAroundObject orbit = cloud.AddComponent<OrbitAroundObject>();
+                orbit.RotateAround = this.gameObject;
+                orbit.UseUnscaledDeltaTime = true;
                 // The int overload of Random.Range excludes its upper bound, so the angle is a
                 // whole number from 0 to 359.
-                paintingMovement.Angle = Random.Range(0, 360);
-                paintingMovement.OrbitSpeed = Random.Range(MoveSpeedMin, MoveSpeedMax);
+                orbit.Angle = Random.Range(0, 360);
+                orbit.OrbitSpeed = Random.Range(MoveSpeedMin, MoveSpeedMax);
             SpawnedClouds.Add(cloud);
         }
     }

@@ -169,10 +169,10 @@ public class MusicManager : MonoBehaviour
 		}
 	}
 
-	IEnumerator<float> StartWorldMusic(StudioEventEmitter EE)
+	IEnumerator<float> StartWorldMusic(StudioEventEmitter emitter)
 	{
-		EE.Params[0].Value = SaveLoad.GetSettings_VolumeMusic();
+		emitter.Params[0].Value = SaveLoad.GetSettings_VolumeMusic();
 		yield return Timing.WaitForOneFrame;
-		EE.Play();
+		emitter.Play();
 	}
 }

@@ -266,12 +266,12 @@ public class PlayerBody : MonoBehaviour
         neckJoint.angularYMotion = ConfigurableJointMotion.Locked;
         neckJoint.angularZMotion = ConfigurableJointMotion.Locked;
 
-        SoftJointLimit xLimit = neckJoint.lowAngularXLimit;
-        xLimit.limit = NeckRotMin;
-        neckJoint.lowAngularXLimit = xLimit;
-        SoftJointLimit xLimit2 = neckJoint.highAngularXLimit;
-        xLimit2.limit = NeckRotMax;
-        neckJoint.highAngularXLimit = xLimit2;
+        SoftJointLimit lowXLimit = neckJoint.lowAngularXLimit;
+        lowXLimit.limit = NeckRotMin;
+        neckJoint.lowAngularXLimit = lowXLimit;
+        SoftJointLimit highXLimit = neckJoint.highAngularXLimit;
+        highXLimit.limit = NeckRotMax;
+        neckJoint.highAngularXLimit = highXLimit;
 
         JointDrive drive = neckJoint.angularXDrive;
         drive.positionSpring = NeckPositionSpring;

@@ -126,18 +126,18 @@ public static class SaveLoad
     public static void SaveAll()
     {
         //Create serializer instance
-        var StringWriter = new StringBuilder();
-        var serializer1 = new Serializer();
-        serializer1.Serialize(new StringWriter(StringWriter), CloudData);
+        var yaml = new StringBuilder();
+        var saveSerializer = new Serializer();
+        saveSerializer.Serialize(new StringWriter(yaml), CloudData);
         // Write our YAML string to our file.
-        File.WriteAllText(SaveFilePath, StringWriter.ToString());
+        File.WriteAllText(SaveFilePath, yaml.ToString());
 
         //Create serializer instance
-        StringWriter = new StringBuilder();
-        var serializer2 = new Serializer();
-        serializer2.Serialize(new StringWriter(StringWriter), LocalData);
+        yaml = new StringBuilder();
+        var settingsSerializer = new Serializer();
+        settingsSerializer.Serialize(new StringWriter(yaml), LocalData);
         // Write our YAML string to our file.
-        File.WriteAllText(SettingsFilePath, StringWriter.ToString());
+        File.WriteAllText(SettingsFilePath, yaml.ToString());
     }
 
     /// <summary>

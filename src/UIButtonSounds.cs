@@ -12,7 +12,7 @@ public class UIButtonSounds : MonoBehaviour
     [SerializeField] private bool PlayMoveSoundOnClick;
 
     private Button                button;
-    private EventTrigger          et;
+    private EventTrigger          eventTrigger;
 
     private void Start()
     {
@@ -23,25 +23,25 @@ public class UIButtonSounds : MonoBehaviour
 
         // An existing EventTrigger is reused, so entries set in the Inspector stay and these are
         // appended.
-        et = GetComponent<EventTrigger>();
+        eventTrigger = GetComponent<EventTrigger>();
 
-        if (et == null)
-            et = gameObject.AddComponent<EventTrigger>();
+        if (eventTrigger == null)
+            eventTrigger = gameObject.AddComponent<EventTrigger>();
 
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = EventTriggerType.Move;
         entry.callback.AddListener((eventData) => { OnButtonMove(); });
-        et.triggers.Add(entry);
+        eventTrigger.triggers.Add(entry);
 
         entry = new EventTrigger.Entry();
         entry.eventID = EventTriggerType.Submit;
         entry.callback.AddListener((eventData) => { OnButtonSubmit(); });
-        et.triggers.Add(entry);
+        eventTrigger.triggers.Add(entry);
 
         EventTrigger.Entry mouseclickentry = new EventTrigger.Entry();
         mouseclickentry.eventID = EventTriggerType.PointerClick;
         mouseclickentry.callback.AddListener(delegate { OnMouseClick(); });
-        et.triggers.Add(mouseclickentry);
+        eventTrigger.triggers.Add(mouseclickentry);
     }
 
     private void OnButtonSubmit()
