@@ -191,7 +191,7 @@ public static partial class Scenes
         Obj("GameManager").AddComponent<CampaignGameManager>();
     }
 
-    /// <summary>The level's ambient motion (J22), effect helpers (J23) and minecart track (J24).</summary>
+    /// <summary>The level's ambient motion, effect helpers and minecart track.</summary>
     static void Ambience()
     {
         Add<FloatBetweenPoints>(Obj("FloatingIsland", null, -6, 3), "HeightVsTime", Curve(0, 0, 0.5f, 0.5f, 1, 0), "Duration", 2f);
